@@ -1,0 +1,17 @@
+namespace MelraRel.Android.GameFramework.XNA.AEHighScore.LeaderBoard
+{
+    /// <summary>
+    /// 用户成绩
+    /// </summary>
+    public class UserRecords
+    {
+        /// <summary>
+        /// 错误
+        /// </summary>
+        public string ERROR { get; set; }
+        /// <summary>
+        /// 成绩
+        /// </summary>
+        public OlineHighScoreRank[] rows { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace MelraRel.Android.GameFramework.XNA.Effects
+{
+	public abstract class AELoopEffect : AEBaseEffect
+	{
+		protected TimeSpan elapsed;
+
+		public TimeSpan Cycle { get; set; }
+	}
+}
