@@ -1,0 +1,55 @@
+// Stand-in for Android's android.app API (Xamarin.Android: Android.App): the activity life cycle that the
+// desktop host drives, and AlertDialog, which records each dialog it shows so the host or a test can read it.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+
+namespace Android.App
+{
+    public class Activity : Context
+    {
+        public bool IsFinishing { get; private set; }
+
+        protected virtual void OnCreate(Android.OS.Bundle savedInstanceState) { }
+        protected virtual void OnPause() { }
+        protected virtual void OnResume() { }
+
+        // Android's system calls these; here the host does.
+        public void PerformCreate(Android.OS.Bundle savedInstanceState) => OnCreate(savedInstanceState);
+        public void PerformPause() => OnPause();
+        public void PerformResume() => OnResume();
+        public virtual void Finish() { IsFinishing = true; }
+    }
+
+    public class AlertDialog
+    {
+        /// <summary>Every dialog shown, oldest first.</summary>
+        public static List<AlertDialog> Shown { get; } = new List<AlertDialog>();
+
+        public string Title { get; private set; }
+        public string Message { get; private set; }
+        public string PositiveButtonText { get; private set; }
+        EventHandler<DialogClickEventArgs> positive;
+
+        /// <summary>What a tap on the positive button does.</summary>
+        public void ClickPositive() => positive?.Invoke(this, new DialogClickEventArgs());
+
+        public class Builder
+        {
+            readonly AlertDialog dialog = new AlertDialog();
+            public Builder(Context context) { }
+            public Builder SetTitle(string title) { dialog.Title = title; return this; }
+            public Builder SetMessage(string message) { dialog.Message = message; return this; }
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler)
+            {
+                dialog.PositiveButtonText = text; dialog.positive = handler; return this;
+            }
+            public AlertDialog Show()
+            {
+                lock (Shown) Shown.Add(dialog);
+                Console.WriteLine("AlertDialog: " + dialog.Title + " - " + dialog.Message);
+                return dialog;
+            }
+        }
+    }
+}
