@@ -11,6 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 using MelraRel.Android.GameFramework.GameCenter;
+using MelraRel.Android.GameFramework.XNA.GameServiceModels;
 
 namespace MelraRel.Android.GameFramework
 {

@@ -1,0 +1,10 @@
+namespace MelraRel.Android.GameFramework
+{
+    /// <summary>
+    /// Kind of login; sent to the server lower-cased.
+    /// </summary>
+    public enum UserType
+    {
+        Guest
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelraRel.Android.GameFramework.XNA.Networking
+{
+    public enum AENetworkStatus
+    {
+        Available,
+        NotAvailable
+    }
+}
