@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using MelraRel.Android.GameFramework.Scoreloop;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.XNA;
 using Microsoft.Xna.Framework;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 
 using MelraRel.Android.GameFramework.Interface;
+using IDrawable = MelraRel.Android.GameFramework.Interface.IDrawable;
 using MelraRel.Android.GameFramework.XNA.Effects;
 
 namespace MelraRel.Android.GameFramework

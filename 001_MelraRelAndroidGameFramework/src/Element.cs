@@ -30,6 +30,8 @@ namespace MelraRel.Android.GameFramework
 
 		protected bool isInitialized;
 
+		public bool IsInitialized { get { return isInitialized; } }
+
 		protected bool isAsyncLoaded;
 
 		protected int width;

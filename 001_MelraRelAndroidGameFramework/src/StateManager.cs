@@ -553,37 +553,20 @@ namespace MelraRel.Android.GameFramework
 		/// </summary>
 		private string[] GetFileNames(string searchPattern)
 		{
-			var scope = IsolatedStorageScope.User | IsolatedStorageScope.Application;
-			
-			String rootDirectory = null;
-			if ((scope & IsolatedStorageScope.User) != 0) 
+			string[] files;
+			using (var isf = IsolatedStorageFile.GetUserStoreForApplication())
 			{
-				if ((scope & IsolatedStorageScope.Roaming) != 0) 
-				{
-					rootDirectory = System.Environment.GetFolderPath (System.Environment.SpecialFolder.LocalApplicationData);
-				} 
-				else 
-				{
-					rootDirectory = System.Environment.GetFolderPath (System.Environment.SpecialFolder.ApplicationData);
-				}
+				files = isf.GetFileNames("*");
 			}
-			else if ((scope & IsolatedStorageScope.Machine) != 0)
-			{
-				rootDirectory = System.Environment.GetFolderPath (System.Environment.SpecialFolder.CommonApplicationData);
-			}
-			rootDirectory = System.IO.Path.Combine (rootDirectory, ".isolated-storage");
-
-			var dirInfo = new DirectoryInfo(rootDirectory);
-			var files = dirInfo.GetFiles("*");
 			var fileNames = new List<string>();
 			
 			var filename = searchPattern.TrimEnd (new char[] { '*' });
 			filename = filename.Replace(@"/", @"\");
 			foreach (var file in files)
 			{
-				if (file.Name.IndexOf(filename) >= 0)
+				if (file.IndexOf(filename) >= 0)
 				{
-					var data = file.Name.Replace(filename, "");
+					var data = file.Replace(filename, "");
 					if (data.IndexOf(@"\") < 0)
 					{
 						fileNames.Add(data);

@@ -14,13 +14,11 @@ using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.XNA;
 using MelraRel.Android.GameFramework.XNA.GameServiceModels;
-using Microsoft.Xna.Framework.Storage;
 using Bubble.Screens;
 using System.Xml.Serialization;
 using System.IO;
 using System.Globalization;
-using Android.Views;
-using AndroidBubble.Bubble.Resource;
+using static AndroidBubble.Bubble.Resource;
 using Android.App;
 using Android.Content;
 
@@ -453,7 +451,7 @@ namespace Bubble
         /// Adds up every purchased goods amount as coins, shows a dialog in the device language,
         /// then adds the coins to GetMoney and saves.
         /// </summary>
-        public override void OnPropertyUsed(MelraRel.Android.GameFramework.UI.PurchasedProperty property)
+        public override void OnPropertyUsed(MelraRel.Android.GameFramework.XNA.GameServiceModels.PurchasedProperty property)
         {
             coins = 0;
             foreach (Goods goods in property.GoodsList)

@@ -54,4 +54,22 @@ namespace Bubble
         WillOver = 2,
         GameOver = 3,
     }
+
+    /// <summary>
+    /// Boost ids as stored in VariableBank.puzzleTakePro / endlessTakePro: bomb, aim line, wildcard.
+    /// </summary>
+    public enum ItemType
+    {
+        bomb = 1,
+        motion = 2,
+        jianxuan = 3,
+    }
+
+    /// <summary>
+    /// Stored "ShootType" values: Next (2) shoots with the shoot button instead of on release.
+    /// </summary>
+    public enum ShootType
+    {
+        Next = 2,
+    }
 }

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using MelraRel.Android.GameFramework;
-using MelraRel.Android.GameFramework.Storage;
 using MelraRel.Android.GameFramework.Sprite;
 
 namespace Bubble

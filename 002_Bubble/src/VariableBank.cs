@@ -1,8 +1,7 @@
-using MelraRel.Android.GameFramework.StateManager;
+using static MelraRel.Android.GameFramework.StateManager;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System.Collections.Generic;
-using Bubble.Common;
 
 namespace Bubble
 {

@@ -3,6 +3,8 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;
 using MelraRel.Android.GameFramework.Input;
 using MelraRel.Android.GameFramework.Interface;
+using IDrawable = MelraRel.Android.GameFramework.Interface.IDrawable;
+using IUpdateable = MelraRel.Android.GameFramework.Interface.IUpdateable;
 using MelraRel.Android.GameFramework.XNA;
 using MelraRel.Android.GameFramework.XNA.Effects;
 using MelraRel.Android.GameFramework.XNA.Graphics;

@@ -14,7 +14,6 @@ namespace Bubble.Screens
     using Android.Content;
 
     using MelraRel.Android.GameFramework;
-    using MelraRel.Android.GameFramework.BitmapFonts;
     using MelraRel.Android.GameFramework.Input;
     using MelraRel.Android.GameFramework.UI;
     using MelraRel.Android.GameFramework.UI.Control;

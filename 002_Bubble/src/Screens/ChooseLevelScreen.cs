@@ -78,7 +78,7 @@ namespace Bubble.Screens
             background = new Background();
             MovedDetectionDisabled = true;
 
-            contentManager = new AEContentManager(Context.Services, "Content");
+            contentManager = new AEContentManager((Context as BubbleGame).Services, "Content");
            //绘制背景
             switch (StateManager.Shared.Get<Sence>("SelectSence"))
             {

@@ -6,12 +6,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;
 using Bubble.Sprites;
-using MelraRel.Android.GameFramework.Sprites;
-using MelraRel.Android.GameFramework.Storage;
-using MelraRel.Android.GameFramework.Buttons;
 using MelraRel.Android.GameFramework;
-using MelraRel.Android.GameFramework.Display;
-using Bubble.DialogScreens;
 
 namespace Bubble.Screens
 {

@@ -13,10 +13,9 @@ using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
 using MelraRel.Android.GameFramework.Sprite;
 using MelraRel.Android.GameFramework.XNA.Graphics;
-using Bubble.BubbleData;
+using BubbleData;
 using Bubble;
 using Microsoft.Xna.Framework.Audio;
-using Bubble.Sprites.Particle;
 
 #endregion
 

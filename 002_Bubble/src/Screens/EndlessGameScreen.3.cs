@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.UI;
-using MelraRel.Android.GameFramework.Graphics;
 using MelraRel.Android.GameFramework.Sprite;
 using MelraRel.Android.GameFramework.UI.Control;
 

@@ -1,14 +1,9 @@
 using MelraRel.Android.GameFramework;
-using Android.Graphics;
-using Android.Util;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 
-using Bubble.Framework;
-using Bubble.Data;
-using Bubble.Data.GameProgress;
 using Bubble.Sprites;
 
 namespace Bubble.Screens

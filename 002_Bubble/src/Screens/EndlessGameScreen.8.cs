@@ -5,17 +5,11 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using MelraRel.Android.GameFramework;
-using MelraRel.Android.GameFramework.Constraint;
-using MelraRel.Android.GameFramework.Sound;
-using MelraRel.Android.GameFramework.Storyboard;
 using MelraRel.Android.GameFramework.UI;
-using MelraRel.Android.GameFramework.Utility;
 using MelraRel.Android.GameFramework.Sprite;
-using MelraRel.Android.GameFramework.Service;
 using Bubble;
 using Bubble.Screens;
 using Bubble.Sprites;
-using Bubble.DataObject;
 
 
 #endregion

@@ -1,6 +1,5 @@
 using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.UI.Control;
-using MelraRel.Android.GameFramework.UI.View;
 using Bubble.Sprites;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -10,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Timers;
 using System.Linq;
-using Bubble.UI.Things;
 using Microsoft.Xna.Framework.Input.Touch;
 
 namespace Bubble.Screens

@@ -8,15 +8,8 @@ using Microsoft.Xna.Framework.Input.Touch;
 using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 using MelraRel.Android.GameFramework.Sprite;
-using MelraRel.Android.GameFramework.Collision;
-using MelraRel.Android.GameFramework.Particles;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
-using MelraRel.Android.GameFramework.Effects;
-using MelraRel.Android.GameFramework.Manager.Media;
-using MelraRel.Android.GameFramework.Manager.Input;
-using MelraRel.Android.GameFramework.Manager.Camera;
-using Bubble.Utility;
 using Bubble.Class;
 using Bubble.Sprites;
 using BubbleData;
@@ -29,7 +22,7 @@ namespace Bubble.Screens
     /// effects, combo and score labels, power-up counts and flow flags. The constructor sets only
     /// the orientation, so every other field keeps its initializer or default until assigned.
     /// </summary>
-    public class EndlessGameScreen : GameScreenObj
+    public partial class EndlessGameScreen : GameScreenObj
     {
 
         //---------------------------		圖層

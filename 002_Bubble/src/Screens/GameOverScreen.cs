@@ -15,8 +15,6 @@ using MelraRel.Android.GameFramework.XNA;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 using Bubble.Class;
 using Bubble;
-using MelraRel.Android.GameFramework.TweenLibrary;
-using Android.Util;
 using MelraRel.Android.GameFramework.XNA.Ad.Helpers;
 #endregion
 

@@ -12,22 +12,12 @@ using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
 using MelraRel.Android.GameFramework.XNA.Graphics;
-using MelraRel.Android.GameFramework.AdsManagement;
 
 using Android.Content;
 
-using Microsoft.Xna.Framework.Storage;
 
-using G = Bubble.Grid;
-using B = Bubble.Ball;
-using T = Bubble.Tile;
-using Bubble.Protocol;
-using Bubble.Protocol.Data;
-using Bubble.Network;
-using Bubble.Network.IAPTools;
 using Bubble.Effects;
 
-using MelraRel.Android.GameFramework.Network;
 
 namespace Bubble.Screens
 {

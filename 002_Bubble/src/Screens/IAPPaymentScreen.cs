@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework.Input;
 
 using MelraRel.Android.GameFramework;
-using MelraRel.Android.GameFramework.BitmapFonts;
 using MelraRel.Android.GameFramework.Input;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
@@ -20,7 +19,8 @@ using MelraRel.Android.GameFramework.XNA.Effects;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using AndroidBubble.Bubble.Resource;
+using static AndroidBubble.Bubble.Resource;
+using GameServiceModels = MelraRel.Android.GameFramework.XNA.GameServiceModels;
 
 namespace Bubble.Screens
 {

@@ -11,12 +11,9 @@ using Microsoft.Xna.Framework.Media;
 using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
-using MelraRel.Android.GameFramework.Screen;
 
 using Bubble.Sprites;
 using Android.Content.PM;
-using Android.Runtime;
-using Microsoft.Xna.Framework.Storage;
 using Newtonsoft.Json;
 
 namespace Bubble.Screens
@@ -26,9 +23,6 @@ namespace Bubble.Screens
     /// </summary>
     public partial class LevelGameScreen : GameScreenObj
     {
-        private bool drawLineOfSight;
-        private bool playLineEffect;
-
         #region Methods
 
         /// <summary>

@@ -11,19 +11,15 @@ using Microsoft.Xna.Framework.Input.Touch;
 using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
-using MelraRel.Android.GameFramework.String;
 using MelraRel.Android.GameFramework.Sprite;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 
 using BubbleData;
-using Bubble.Tools;
 using Bubble.Sprites;
-using MelraRel.Common;
 using System.Xml.Serialization;
 using System.IO;
 using Microsoft.Xna.Framework.Media;
-using AndroidBubble.Bubble.Resource;
-using Bubble.User_Control;
+using static AndroidBubble.Bubble.Resource;
 
 namespace Bubble.Screens
 {

@@ -4,15 +4,11 @@ namespace Bubble.Screens
     using System.Collections.Generic;
     using System.Linq;
 
-    using Android.Graphics;
 
     using MelraRel.Android.GameFramework;
     using MelraRel.Android.GameFramework.UI;
     using MelraRel.Android.GameFramework.UI.Control;
 
-    using Bubble.Screens.GameOver;
-    using Bubble.Screens.Start;
-    using Bubble.Sounds;
     using Bubble.Sprites;
 
     using Microsoft.Xna.Framework;

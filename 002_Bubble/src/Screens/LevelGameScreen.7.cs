@@ -2,9 +2,6 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -15,13 +12,11 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
 using MelraRel.Android.GameFramework;
-using MelraRel.Android.GameFramework.Data;
 using MelraRel.Android.GameFramework.UI;
 
 using Newtonsoft.Json.Linq;
 
 using Bubble.Sprites;
-using Bubble.ScreenData;
 
 
 

@@ -9,13 +9,8 @@ namespace Bubble.Screens
 
   using MelraRel.Android.GameFramework;
   using MelraRel.Android.GameFramework.UI;
-  using MelraRel.Android.GameFramework.Components;
 
-  using Bubble.Components;
   using Bubble.Sprites;
-  using Bubble.BubbleMapAsset;
-  using Bubble.BubbleMapAsset.Map;
-  using Bubble.BubbleMapAsset.LevelAsset;
 
   public partial class LevelGameScreen : GameScreenObj
   {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MelraRel.Android.GameFramework;
-using MelraRel.Android.GameFramework.Component;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input.Touch;
 using Bubble.Sprites; 
@@ -8,20 +7,15 @@ using MelraRel.Android.GameFramework.XNA.Graphics;
 using Microsoft.Xna.Framework.Graphics;
 using MelraRel.Android.GameFramework.Sprite;
 using BubbleData;
-using Bubble.GameTool;
 using MelraRel.Android.GameFramework.XNA;
 using Microsoft.Xna.Framework.Content;
 using Bubble.Effects;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
 using Microsoft.Xna.Framework.Media;
-using MelraRel.Android.GameFramework.Data;
-using MelraRel.Android.GameFramework.XNA.Component;
 using System.Xml.Serialization;
-using MelraRel.Android.GameFramework.Util;
 using Bubble.Class;
 using Microsoft.Xna.Framework.Audio;
-using Bubble.Sprites.Task;
 using Newtonsoft.Json;
 
 namespace Bubble.Screens

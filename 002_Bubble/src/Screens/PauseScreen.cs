@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
 using MelraRel.Android.GameFramework;
-using MelraRel.Android.GameFramework.Particle;
 using MelraRel.Android.GameFramework.UI.Control;
 using MelraRel.Android.GameFramework.UI;
 using System.ComponentModel;

@@ -12,7 +12,6 @@ using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.XNA;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
-using Bubble.GameManagement;
 
 namespace Bubble.Screens
 {

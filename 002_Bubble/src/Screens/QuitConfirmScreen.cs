@@ -3,7 +3,6 @@ using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.XNA;
 using MelraRel.Android.GameFramework.XNA.Graphics;
-using Android.Graphics;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input.Touch;

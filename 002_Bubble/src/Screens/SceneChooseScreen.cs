@@ -8,7 +8,7 @@ using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.XNA;
 using Bubble;
 using AndroidBubble.Bubble;
-using AndroidBubble.Bubble.Resource;
+using static AndroidBubble.Bubble.Resource;
 
 namespace Bubble.Screens
 {

@@ -5,13 +5,10 @@ using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
 using Microsoft.Xna.Framework.Input.Touch;
-using MelraRel.Android.GameFramework.Animations;
-using MelraRel.Android.GameFramework.Animations.Spine;
 using Microsoft.Xna.Framework.Content;
-using MelraRel.Android.GameFramework.Utils;
 using MelraRel.Android.GameFramework.XNA;
 
-using AndroidBubble.Bubble.Resource;
+using static AndroidBubble.Bubble.Resource;
 using System.ComponentModel;
 
 namespace Bubble.Screens

@@ -13,5 +13,7 @@ namespace Bubble.Sprites
         Down = 5,
         Effect = 6,
         WillFall = 7,
+        None = 8,
+        BeforeReady = 9,
     }
 }

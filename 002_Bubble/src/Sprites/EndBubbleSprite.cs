@@ -1,9 +1,7 @@
 using MelraRel.Android.GameFramework;
-using MelraRel.Android.GameFramework.SpriteManager;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 using Bubble.Class;
 using Bubble.Effects;
-using Bubble.GameObjs;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;

@@ -9,15 +9,9 @@ using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework.Media;
 using MelraRel.Android.GameFramework.XNA;
 using MelraRel.Android.GameFramework.Sprite;
-using MelraRel.Android.GameFramework.StateManager;
-using MelraRel.Android.GameFramework.Collision;
-using MelraRel.Android.GameFramework.Collision.Item;
-using MelraRel.Android.GameFramework.XNA.Extensions;
+using static MelraRel.Android.GameFramework.StateManager;
 using MelraRel.Android.GameFramework.XNA.Graphics;
-using Bubble.Common;
 using Bubble.Class;
-using MelraRel.Android.GameFramework.TimeTrigger;
-using MelraRel.Android.GameFramework.Notification;
 
 namespace Bubble.Sprites
 {

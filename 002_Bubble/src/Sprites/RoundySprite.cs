@@ -9,12 +9,8 @@ using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework.Media;
 using MelraRel.Android.GameFramework.XNA;
 using MelraRel.Android.GameFramework.Sprite;
-using MelraRel.Android.GameFramework.StateManager;
-using MelraRel.Android.GameFramework.Collision;
-using MelraRel.Android.GameFramework.Collision.Item;
-using MelraRel.Android.GameFramework.XNA.Extensions;
+using static MelraRel.Android.GameFramework.StateManager;
 using MelraRel.Android.GameFramework.XNA.Graphics;
-using Bubble.Common;
 
 
 namespace Bubble.Sprites
@@ -278,7 +274,8 @@ namespace Bubble.Sprites
             Cry,
             Dangious,
             Happy,
-            Serious
+            Serious,
+            Bombing
         }
 
     }

@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 using MelraRel.Android.GameFramework.Interface;
+using IUpdateable = MelraRel.Android.GameFramework.Interface.IUpdateable;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 using MelraRel.Android.GameFramework.XNA.Effects;
 using MelraRel.Android.GameFramework.UI.Control;

@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;
 using MelraRel.Android.GameFramework.Interface;
+using IDrawable = MelraRel.Android.GameFramework.Interface.IDrawable;
 using MelraRel.Android.GameFramework.Input;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 using System.Runtime.Serialization;

@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input.Touch;
 using System.Runtime.Serialization;
 using MelraRel.Android.GameFramework.Interface;
+using IDrawable = MelraRel.Android.GameFramework.Interface.IDrawable;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 using MelraRel.Android.GameFramework.XNA.Effects;
 

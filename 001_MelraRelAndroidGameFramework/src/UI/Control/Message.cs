@@ -6,6 +6,7 @@ namespace MelraRel.Android.GameFramework.UI.Control
 	using System.Xml.Serialization;
 	using System.Linq;
 	using Interface;
+	using IUpdateable = MelraRel.Android.GameFramework.Interface.IUpdateable;
 	using XNA.Graphics;
 	using System.Runtime.Serialization;
 	

@@ -3,6 +3,7 @@ using System;
 using Microsoft.Xna.Framework;
 
 using MelraRel.Android.GameFramework.Interface;
+using IDrawable = MelraRel.Android.GameFramework.Interface.IDrawable;
 
 namespace MelraRel.Android.GameFramework.XNA.Effects
 {

@@ -1,7 +1,6 @@
 using System;
 using Android.App;
 using Android.Content;
-using Android.Database;
 using Android.OS;
 using Java.IO;
 using Java.Lang;
