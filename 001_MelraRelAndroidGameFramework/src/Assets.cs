@@ -56,7 +56,8 @@ namespace MelraRel.Android.GameFramework
         internal AssetGroup(string key, int order)
         {
             Key = key;
-            // Assets are keyed by string, so adding a second asset under the same key throws.
+            // Assets are keyed by string; BackgroundContentManager.Load keeps the first asset
+            // registered under a key.
             Assets = new Dictionary<string, Asset>();
             Order = order;
         }

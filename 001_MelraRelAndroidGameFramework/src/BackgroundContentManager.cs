@@ -68,35 +68,75 @@ namespace MelraRel.Android.GameFramework
 
         public override void Update(GameTime gameTime)
         {
+            // Registered assets that are not loaded yet start the loader thread, one at a time.
+            if (!IsLoaded && (loadAssetThread == null || !loadAssetThread.IsAlive))
+            {
+                loadAssetThread = new Thread(LoadAssetThreadStart) { IsBackground = true };
+                loadAssetThread.Start();
+            }
             base.Update(gameTime);
         }
 
         private void LoadAssetThreadStart()
         {
+            // Groups load in the order they were registered, and the assets of a group in theirs.
+            // Progress is the share of all registered assets that are loaded.
+            AssetGroup[] groups;
+            lock (loadLocker)
+                groups = cache.Values.Where(ag => !ag.IsLoaded).OrderBy(ag => ag.Order).ToArray();
+            foreach (AssetGroup group in groups)
+            {
+                Asset[] assets;
+                lock (loadLocker)
+                {
+                    if (!cache.ContainsValue(group))
+                        continue;
+                    group.IsLoading = true;
+                    assets = group.Assets.Values.Where(a => !a.IsLoaded).OrderBy(a => a.Order).ToArray();
+                }
+                foreach (Asset asset in assets)
+                {
+                    LoadAsset(asset);
+                    int loaded, total;
+                    lock (loadLocker)
+                    {
+                        loaded = cache.Values.Sum(ag => ag.Assets.Values.Count(a => a.IsLoaded));
+                        total = cache.Values.Sum(ag => ag.Assets.Count);
+                    }
+                    if (total > 0)
+                        Progress = (float)loaded / total;
+                }
+                group.IsLoading = false;
+            }
         }
 
         private void LoadAsset(Asset asset)
         {
+            // The loader thread skips an asset whose group was unloaded meanwhile.
+            AEContentManager content;
+            lock (loadLocker)
+                if (!contents.TryGetValue(asset.Group, out content))
+                    return;
             if (asset.Type == typeof(Texture2D))
             {
-                asset.data = contents[asset.Group].Load<Texture2D>(asset.Path);
+                asset.data = content.Load<Texture2D>(asset.Path);
             }
             else if (asset.Type == typeof(Model))
             {
-                asset.data = contents[asset.Group].Load<Model>(asset.Path);
+                asset.data = content.Load<Model>(asset.Path);
             }
             else if (asset.Type == typeof(SpriteFont))
             {
-                asset.data = contents[asset.Group].Load<SpriteFont>(asset.Path);
+                asset.data = content.Load<SpriteFont>(asset.Path);
             }
             else if (asset.Type == typeof(SoundEffect))
             {
-                asset.data = contents[asset.Group].Load<SoundEffect>(asset.Path);
+                asset.data = content.Load<SoundEffect>(asset.Path);
             }
             else
             {
                 // Types other than these four are loaded as object.
-                asset.data = contents[asset.Group].Load<object>(asset.Path);
+                asset.data = content.Load<object>(asset.Path);
             }
 
             asset.IsLoaded = true;
@@ -104,25 +144,28 @@ namespace MelraRel.Android.GameFramework
 
         public void Load<T>(string group, string key, string path)
         {
-            // Registering an existing group and key does nothing, so the first path and type are
-            // kept. Load only registers the asset and reads no data.
-            if (cache.ContainsKey(group) && cache[group].Assets.ContainsKey(key))
+            lock (loadLocker)
             {
-                return;
-            }
+                // Registering an existing group and key does nothing, so the first path and type are
+                // kept. Load only registers the asset; the loader thread started by Update reads it.
+                if (cache.ContainsKey(group) && cache[group].Assets.ContainsKey(key))
+                {
+                    return;
+                }
 
-            if (!cache.ContainsKey(group))
-            {
-                groupCounter++;
-                cache[group] = new AssetGroup(group, groupCounter);
-                // Each group gets its own content manager so that unloading one group releases
-                // only that group's content.
-                contents[group] = new AEContentManager(base.Game.Services, base.Game.Content.RootDirectory);
-            }
-            // Counts only new registrations, since duplicates returned earlier.
-            counter++;
+                if (!cache.ContainsKey(group))
+                {
+                    groupCounter++;
+                    cache[group] = new AssetGroup(group, groupCounter);
+                    // Each group gets its own content manager so that unloading one group releases
+                    // only that group's content.
+                    contents[group] = new AEContentManager(base.Game.Services, base.Game.Content.RootDirectory);
+                }
+                // Counts only new registrations, since duplicates returned earlier.
+                counter++;
 
-            cache[group].Assets[key] = new Asset(group, key, path, typeof(T), counter);
+                cache[group].Assets[key] = new Asset(group, key, path, typeof(T), counter);
+            }
         }
 
         public T LoadSync<T>(string group, string key, string path)
@@ -151,18 +194,21 @@ namespace MelraRel.Android.GameFramework
 
         public void UnLoad(string group)
         {
-            if (cache.ContainsKey(group))
+            lock (loadLocker)
             {
-                cache[group].Assets.Clear();
-                cache.Remove(group);
-            }
+                if (cache.ContainsKey(group))
+                {
+                    cache[group].Assets.Clear();
+                    cache.Remove(group);
+                }
 
-            if (contents.ContainsKey(group))
-            {
-                // Unloading the group's content manager releases everything it loaded, even assets
-                // already cleared from the cache.
-                contents[group].Unload();
-                contents.Remove(group);
+                if (contents.ContainsKey(group))
+                {
+                    // Unloading the group's content manager releases everything it loaded, even assets
+                    // already cleared from the cache.
+                    contents[group].Unload();
+                    contents.Remove(group);
+                }
             }
         }
 

@@ -190,8 +190,11 @@ namespace MelraRel.Android.GameFramework
 
 		public static Assembly MainAssembly {
 			get {
-				// Always null here, so AppNamespace yields an empty array.
-				return null;
+				// The game's own assembly, also when a host exe or a test runner is the entry
+				// assembly; null until a game exists.
+				if (mainAssembly == null && AEGame.Instance != null)
+					mainAssembly = AEGame.Instance.GetType().Assembly;
+				return mainAssembly;
 			}
 		}
 

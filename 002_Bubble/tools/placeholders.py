@@ -6,61 +6,54 @@ a song's silent .ogg comes from sox if it is missing."""
 import os, random, struct, subprocess, zlib
 
 C, R = '002_Bubble/Content/', '001_MelraRelAndroidGameFramework/src/XNA/'
-# Textures: "folder: name[=WxH] ..."; a trailing + also makes name_chn; 64x64 where nothing says.
+# Textures: "folder[=WxH]: name[=WxH] ..."; a trailing + also makes name_chn; else the folder's size, else 64x64.
 TEX = """
 Textures: ElectricPoint1=16x16 ElectricPoint2=16x16 ElectricPoint3=16x16 bow_1=108x100 bow_2=108x100 btn_back btn_back_on
  btn_baida=44x44 btn_boom=44x44 bz=192x192 change_1 change_2 coins=120x40 effect_bubble_blue1=24x24 effect_bubble_blue2=24x24
  effect_bubble_red=24x24 effect_bubble_yellow=24x24 go+=300x120 guangshu=40x120 help=480x800 help_chn=480x800 jiguang=480x10
  lizi=16x16 lizi1=16x16 loading=612x68 nocoins=460x300 power_glow shengzi1=480x40 star=32x32 time time_star=32x32
  tip_circle=100x100 tip_diban=480x800 tip_finger xuxian=16x16
-Textures/Background: bg_1_1=480x800 bg_1_2=480x800 bg_1_3=480x800 bg_2_1=480x800 bg_2_2=480x800 bg_2_3=480x800 bg_2_4=480x40
- bg_3_1=480x800 bg_3_2=480x800 bg_3_3=480x800 bg_3_4=480x40 bg_4_1=480x800 bg_4_2=480x800 bg_4_3=480x800 bg_4_4=480x40
- bg_5_1=480x800 bg_5_2=480x800 bg_5_3=480x800 bg_5_4=480x40
-Textures/Bubble: bubbles_0=44x44 bubbles_1=44x44 bubbles_1s=44x44 bubbles_2=44x44 bubbles_2s=44x44 bubbles_3=44x44
- bubbles_3s=44x44 bubbles_4=44x44 bubbles_4s=44x44 bubbles_5=44x44 bubbles_5s=44x44 bubbles_6=44x44 bubbles_6s=44x44
- bubbles_7=44x44 bubbles_7s=44x44 bubbles_8=44x44 bubbles_8s=44x44 bubbles_9=44x44 bubbles_9s=44x44 bubbles_baida=44x44
- bubbles_jinbi=44x44 bubbles_shandian=44x44 bubbles_wood=44x44 bubbles_zhadan=216x54
-Textures/Choose_bg: btn_haidi=100x100 btn_haidi_locked=100x100 btn_haidi_locked_on=100x100 btn_haidi_on=100x100
- btn_haidi_shine=100x100 btn_nongchang=100x100 btn_nongchang_on=100x100 btn_nongchang_shine=100x100 btn_senlin=100x100
- btn_senlin_locked=100x100 btn_senlin_locked_on=100x100 btn_senlin_on=100x100 btn_senlin_shine=100x100 btn_xiaodao=100x100
- btn_xiaodao_locked=100x100 btn_xiaodao_locked_on=100x100 btn_xiaodao_on=100x100 btn_xiaodao_shine=100x100
- btn_yanshi=100x100 btn_yanshi_locked=100x100 btn_yanshi_locked_on=100x100 btn_yanshi_on=100x100 btn_yanshi_shine=100x100
- btn_no=120x60 btn_unlock=120x60 choose=290x290 choose_bg+=480x800 numberofstars=100x40 star2=32x32 unlock_bg=452x360
- xingshuliang=120x40
-Textures/Choose_level: haidi=480x800 nongchang=480x800 senlin=480x800 xiaodao=480x800 yanshi=480x800 light=100x130
- power=120x40 star=24x24 haidi_1=100x130 haidi_1_on=100x130 haidi_2=100x130 nongchang_1=100x130 nongchang_1_on=100x130
- nongchang_2=100x130 senlin_1=100x130 senlin_1_on=100x130 senlin_2=100x130 xiaodao_1=100x130 xiaodao_1_on=100x130
- xiaodao_2=100x130 yanshi_1=100x130 yanshi_1_on=100x130 yanshi_2=100x130
-Textures/Gameover: btn_menu=140x70 btn_next=140x70 btn_replay=140x70 di=480x800 endless_chn=400x100 failscore+=300x60
+Textures/Background=480x800: bg_1_1 bg_1_2 bg_1_3 bg_2_1 bg_2_2 bg_2_3 bg_2_4=480x40 bg_3_1 bg_3_2 bg_3_3 bg_3_4=480x40
+ bg_4_1 bg_4_2 bg_4_3 bg_4_4=480x40 bg_5_1 bg_5_2 bg_5_3 bg_5_4=480x40
+Textures/Bubble=44x44: bubbles_0 bubbles_1 bubbles_1s bubbles_2 bubbles_2s bubbles_3 bubbles_3s bubbles_4 bubbles_4s
+ bubbles_5 bubbles_5s bubbles_6 bubbles_6s bubbles_7 bubbles_7s bubbles_8 bubbles_8s bubbles_9 bubbles_9s bubbles_baida
+ bubbles_jinbi bubbles_shandian bubbles_wood bubbles_zhadan=216x54
+Textures/Choose_bg=100x100: btn_haidi btn_haidi_locked btn_haidi_locked_on btn_haidi_on btn_haidi_shine btn_nongchang
+ btn_nongchang_on btn_nongchang_shine btn_senlin btn_senlin_locked btn_senlin_locked_on btn_senlin_on btn_senlin_shine
+ btn_xiaodao btn_xiaodao_locked btn_xiaodao_locked_on btn_xiaodao_on btn_xiaodao_shine btn_yanshi btn_yanshi_locked
+ btn_yanshi_locked_on btn_yanshi_on btn_yanshi_shine btn_no=120x60 btn_unlock=120x60 choose=290x290 choose_bg+=480x800
+ numberofstars=100x40 star2=32x32 unlock_bg=452x360 xingshuliang=120x40
+Textures/Choose_level=100x130: haidi=480x800 nongchang=480x800 senlin=480x800 xiaodao=480x800 yanshi=480x800 light
+ power=120x40 star=24x24 haidi_1 haidi_1_on haidi_2 nongchang_1 nongchang_1_on nongchang_2 senlin_1 senlin_1_on senlin_2
+ xiaodao_1 xiaodao_1_on xiaodao_2 yanshi_1 yanshi_1_on yanshi_2
+Textures/Gameover=140x70: btn_menu btn_next btn_replay di=480x800 endless_chn=400x100 failscore+=300x60
  gameover_endless=400x100 levelfailed+=400x100 newrecord+=200x80 score+=300x60 star1=80x80 star2=80x80 wow+=400x300
  youwin+=400x100
-Textures/Homepage: aeLogo=1120x360 aeUrl=240x210 btn_aestore=80x80 btn_aestore_on=80x80 btn_contact=100x50
- btn_endless=300x80 btn_endless_on=300x80 btn_help=80x80 btn_help_on=80x80 btn_more=80x40 btn_music=60x60 btn_music_on=60x60
- btn_newgame_black btn_puzzle=300x80 btn_puzzle_on=300x80 btn_rate+=60x60 btn_setting=80x80 btn_setting_on=80x80
- btn_sound=60x60 btn_sound_on=60x60 homepage=480x800 paopao paopao1 splash_background=480x800
-Textures/Homepage/zh-CN: btn_endless=300x80 btn_endless_on=300x80 btn_puzzle=300x80 btn_puzzle_on=300x80 homepage=480x800
+Textures/Homepage=80x80: aeLogo=1120x360 aeUrl=240x210 btn_aestore btn_aestore_on btn_contact=100x50 btn_endless=300x80
+ btn_endless_on=300x80 btn_help btn_help_on btn_more=80x40 btn_music=60x60 btn_music_on=60x60 btn_newgame_black=64x64
+ btn_puzzle=300x80 btn_puzzle_on=300x80 btn_rate+=60x60 btn_setting btn_setting_on btn_sound=60x60 btn_sound_on=60x60
+ homepage=480x800 paopao=64x64 paopao1=64x64 splash_background=480x800
+Textures/Homepage/zh-CN=300x80: btn_endless btn_endless_on btn_puzzle btn_puzzle_on homepage=480x800
 Textures/IAPPaymentScreen: iap_btn_refresh iap_btn_refresh_on
-Textures/Pause: btn_continue=140x70 btn_music=80x80 btn_music_on=80x80 btn_sound=80x80 btn_sound_on=80x80 btn_shoot1+=215x200
- btn_shoot1_on+=215x200 btn_shoot2+=215x200 btn_shoot2_on+=215x200 pause+=480x100 shoot+=300x30
+Textures/Pause=215x200: btn_continue=140x70 btn_music=80x80 btn_music_on=80x80 btn_sound=80x80 btn_sound_on=80x80
+ btn_shoot1+ btn_shoot1_on+ btn_shoot2+ btn_shoot2_on+ pause+=480x100 shoot+=300x30
 Textures/PlayScreen: btn_saveme+=274x90
 Textures/PlayScreen/Button: btn_buy=160x60 btn_pause=58x48 btn_pause_on=58x48 btn_shoot+=100x100 btn_shoot_on+=200x100
  score_endless+=480x49 score_puzzle+=480x49
-Textures/PlayScreen/Roundy: roundy1_1=240x120 roundy1_2=240x120 roundy1_happy=240x120 roundy2_dangerous_1=240x120
- roundy2_dangerous_2=240x120 roundy_cry=480x120 roundy_dangerous_1=240x120 roundy_dangerous_2=240x120
- roundy_huxi_1=360x120 roundy_huxi_2=360x120
-Textures/PlayScreen/Score: combo_1+=160x50 combo_2+=160x50 combo_3+=160x50 goldcoin=32x32 score_1=200x28
-Textures/PlayScreen/Star: star_1=44x200 star_1_1=44x200 star_2_1=36x10 star_2_2=36x140 star_2_3=36x10
-Textures/PlayScreen/Unlock: black50=480x800 btn_sure=140x60 unlock_forest+=400x300 unlock_island+=400x300
- unlock_sea+=400x300 unlock_volcanic+=400x300
-Textures/Protack: btn_add=40x40 btn_add_grey=40x40 btn_add_on=40x40 btn_aestore=80x40 btn_baida1=100x100 btn_baida2=100x100
- btn_boom1=100x100 btn_boom2=100x100 btn_comingsoon1+=100x100 btn_line1=100x100 btn_line2=100x100 btn_play1+=200x70
- btn_play2+=200x70 btn_play3+=200x70 kuang=100x100 kuang_lock=100x100 takeyourboosts+=480x800 tili=452x300 tili_1
-Textures/QuitScreen: bg_quit+=480x800 button_cancel+=110x60 button_cancel_on+=110x60 button_exit+=110x60
- button_exit_on+=110x60 button_try+=110x60 button_try_on+=110x60
+Textures/PlayScreen/Roundy=240x120: roundy1_1 roundy1_2 roundy1_happy roundy2_dangerous_1 roundy2_dangerous_2
+ roundy_cry=480x120 roundy_dangerous_1 roundy_dangerous_2 roundy_huxi_1=360x120 roundy_huxi_2=360x120
+Textures/PlayScreen/Score=160x50: combo_1+ combo_2+ combo_3+ goldcoin=32x32 score_1=200x28
+Textures/PlayScreen/Star=36x10: star_1=44x200 star_1_1=44x200 star_2_1 star_2_2=36x140 star_2_3
+Textures/PlayScreen/Unlock=400x300: black50=480x800 btn_sure=140x60 unlock_forest+ unlock_island+ unlock_sea+ unlock_volcanic+
+Textures/Protack=100x100: btn_add=40x40 btn_add_grey=40x40 btn_add_on=40x40 btn_aestore=80x40 btn_baida1 btn_baida2 btn_boom1
+ btn_boom2 btn_comingsoon1+ btn_line1 btn_line2 btn_play1+=200x70 btn_play2+=200x70 btn_play3+=200x70 kuang kuang_lock
+ takeyourboosts+=480x800 tili=452x300 tili_1=64x64
+Textures/QuitScreen=110x60: bg_quit+=480x800 button_cancel+ button_cancel_on+ button_exit+ button_exit_on+ button_try+
+ button_try_on+
 Textures/RateScreen: black=480x800 btn_cancel=60x50 btn_ok=70x50 rating_3+=400x300 rating_4+=400x300
 Textures/SettingScreen: btn_chose=40x40 btn_chose_on=40x40 setting+=480x560
-Textures/Store: btn_buy=100x60 btn_buy_on=100x60 coin=120x40 store+=480x90 store_01=90x90 store_02=90x90 store_03=90x90
- store_04=90x90 store_05=90x90 store_bg=456x103
+Textures/Store=90x90: btn_buy=100x60 btn_buy_on=100x60 coin=120x40 store+=480x90 store_01 store_02 store_03 store_04 store_05
+ store_bg=456x103
 """
 SOUNDS = ('allpass bombo bubble_combo bubble_dis bubble_fall bubble_no_dis bubble_shoot button_click buy_pro change_bubble ele '
           'endlessover get_money level_begin level_failed level_up life_pro modeclick roundyCry splash star2_give star3_give '
@@ -79,9 +72,9 @@ CMS = ['cms_%02d' % i for i in (2, 3, 4, 7, 8, 9, 10, 13, 14, 15)] + ['cms_slots
 STRINGS = ('HS__24hBtn HS_avatarChooseCancel HS_avatarChooseOk HS_historyBtn HS_localBtn HS_modeBtn HS_rankContent1Label '
            'HS_rankContent3Label HS_rankContent5Label HS_recommendTitle HS_scoreContent1Label HS_scoreContent3Label '
            'HS_titleLabel HS_weekBtn SP_buyBtn SP_topTitleLabel').split()
-EN = dict(zip(STRINGS, ['24h', 'Cancel', 'OK', 'History', 'Local', 'Mode', 'Rank', 'Rank', 'Rank', 'Recommended', 'Score',
-                        'Score', 'High Scores', 'Week', 'Buy', 'Share']))
-ZH = dict(zip(STRINGS, ['24小时', '取消', '确定', '历史', '本地', '模式', '排名', '排名', '排名', '推荐', '分数', '分数',
+EN = dict(zip(STRINGS, ['24h', 'Cancel', 'OK', 'History', 'Local', 'Mode', 'Of', 'players you rank', 'th', 'Recommended',
+                        'Best score', 'points', 'High Scores', 'Week', 'Buy', 'Share']))
+ZH = dict(zip(STRINGS, ['24小时', '取消', '确定', '历史', '本地', '模式', '在', '名玩家中排第', '名', '推荐', '最高分', '分',
                         '排行榜', '本周', '购买', '分享']))
 
 
@@ -131,15 +124,16 @@ def colour(folder):
     return (64 + h % 160, 64 + (h >> 8) % 160, 64 + (h >> 16) % 160, 160)
 
 
-def size(item):
+def size(item, default='64x64'):
     name, _, wh = item.partition('=')
-    return (name,) + (tuple(map(int, wh.split('x'))) if wh else (64, 64))
+    return (name,) + tuple(map(int, (wh or default).split('x')))
 
 
 def textures():
     for line in TEX.replace('\n ', ' ').strip().splitlines():
-        folder, names = line.split(':')
-        for name, w, h in map(size, names.split()):
+        head, names = line.split(':')
+        folder, fw, fh = size(head)
+        for name, w, h in (size(x, f'{fw}x{fh}') for x in names.split()):
             for n in ([name[:-1], name[:-1] + '_chn'] if name.endswith('+') else [name]):
                 write(f'{C}{folder}/{n}.png', png(w, h, colour(folder)))
     for n, (w, h) in (('luckyfishing', (96, 96)), ('luckyfishing346x200', (346, 200))):
@@ -166,7 +160,7 @@ def levels():
                 for run in (rnd.choice([(5, 5), (3, 3, 4), (3, 4, 3), (4, 3, 3)]) if r < rows else ()):
                     last = rnd.choice([c for c in colours if c != last])
                     cells += last * run
-                out.append(f'    <Row{r + 1}>{cells}</Row{r + 1}>')
+                out.append(f'    <Row{r + 1}>{cells}</Row{r + 1}>' if cells else f'    <Row{r + 1} />')
             out.append('  </Item>')
         write(f'{C}Sence{scene}LevelData.xml', '\n'.join(out + ['</BulletEffectList>', '']))
 

@@ -95,10 +95,9 @@ namespace Sfs2X.Requests
 
     public class ExtensionRequest : IRequest
     {
-        public string Command, RoomName;
+        public string Command;
         public SFSObject Parameters;
-        public ExtensionRequest(string command, SFSObject parameters, string roomName = null)
-        { Command = command; Parameters = parameters; RoomName = roomName; }
+        public ExtensionRequest(string command, SFSObject parameters) { Command = command; Parameters = parameters; }
     }
 
     public class PublicMessageRequest : IRequest

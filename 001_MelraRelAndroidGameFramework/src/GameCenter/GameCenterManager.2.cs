@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Input.Touch;
 
 using MelraRel.Android.GameFramework.XNA.GameCenter.Models;
 using MelraRel.Android.GameFramework.XNA.GameCenter;
-using MelraRel.Android.GameFramework.XNA.GameCenter.Service;
 
 namespace MelraRel.Android.GameFramework.GameCenter
 {

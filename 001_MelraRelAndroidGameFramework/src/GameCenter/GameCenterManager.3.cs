@@ -206,11 +206,15 @@ namespace MelraRel.Android.GameFramework.GameCenter
 		internal void OnActivated(EventArgs args)
 		{
 			//遊戲重啟消息
+			if (isLogin)
+				sfxClient.Send(new Sfs2X.Requests.ExtensionRequest("Activated", new SFSObject()));
 		}
 
 		internal void OnDeactivated(EventArgs args)
 		{
 			//遊戲關閉消息
+			if (isLogin)
+				sfxClient.Send(new Sfs2X.Requests.ExtensionRequest("Deactivated", new SFSObject()));
 		}
 
 		/// <summary>

@@ -5,9 +5,7 @@ using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
-using Sfs2X.Logging;
 using Sfs2X.Requests;
-using Sfs2X.Util;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -16,8 +14,6 @@ using MelraRel.Android.GameFramework.XNA.GameCenter.Models;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
-
-using GameFramework.Utils;
 
 namespace MelraRel.Android.GameFramework.GameCenter
 {

@@ -135,12 +135,16 @@ namespace MelraRel.Android.GameFramework.Sprite
         }
 
         /// <summary>
-        /// This field's value of 333333 ticks, about 30 frames a second, is separate from the
-        /// TimeSpanPerFrame property, which starts at zero and is what Update reads.
+        /// One frame lasts 333333 ticks, about a thirtieth of a second, unless TimeSpanPerFrame is
+        /// changed.
         /// </summary>
         private TimeSpan timeSpanPerFrame = TimeSpan.FromTicks(333333L);
         [DataMember]
-        public TimeSpan TimeSpanPerFrame { get; set; }
+        public TimeSpan TimeSpanPerFrame
+        {
+            get { return timeSpanPerFrame; }
+            set { timeSpanPerFrame = value; }
+        }
 
         private bool visible = true;
         [DataMember]

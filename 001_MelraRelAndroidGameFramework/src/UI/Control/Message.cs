@@ -66,10 +66,10 @@ namespace MelraRel.Android.GameFramework.UI.Control
 				float progress = 0;
 				// Each phase runs while its elapsed time is <= its duration, so a phase gets one
 				// extra tick at the boundary; with a zero duration it still runs exactly one tick,
-				// and progress becomes 0/0 (NaN for doubles).
+				// at full progress.
 				if (transitionOnTimeElapsed <= transitionOnTime.TotalMilliseconds)
 				{
-					progress = Convert.ToSingle(transitionOnTimeElapsed / transitionOnTime.TotalMilliseconds);
+					progress = transitionOnTime > TimeSpan.Zero ? Convert.ToSingle(transitionOnTimeElapsed / transitionOnTime.TotalMilliseconds) : 1;
 					
 					// Only the very first tick has zero elapsed time, so visibility, the resting
 					// position and Begin fire once; Position captured here is the place every
@@ -162,7 +162,7 @@ namespace MelraRel.Android.GameFramework.UI.Control
 				}
 				else if (transitionOffTimeElapsed <= transitionOffTime.TotalMilliseconds)
 				{
-					progress = Convert.ToSingle(transitionOffTimeElapsed / transitionOffTime.TotalMilliseconds);
+					progress = transitionOffTime > TimeSpan.Zero ? Convert.ToSingle(transitionOffTimeElapsed / transitionOffTime.TotalMilliseconds) : 1;
 					
 					if (animation != MessageAnimation.None)
 					{

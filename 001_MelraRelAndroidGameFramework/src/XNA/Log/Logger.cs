@@ -57,7 +57,7 @@ namespace MelraRel.Android.GameFramework.XNA.Log
 
         #region Methods
         /// <summary>
-        /// Write info log.
+        /// Write info log; only while Debug is set.
         /// </summary>
         /// <param name="module">Logger call module name</param>
         /// <param name="message">Log content</param>
@@ -65,6 +65,7 @@ namespace MelraRel.Android.GameFramework.XNA.Log
         {
             if (Logger.Debug)
             {
+                Write(LogLevel.Info.ToString(), module, message);
             }
         }
 
@@ -75,7 +76,7 @@ namespace MelraRel.Android.GameFramework.XNA.Log
         /// <param name="message">Log content</param>
         public static void Warning(string module, string message)
         {
-            ;
+            Write(LogLevel.Warning.ToString(), module, message);
         }
 
         /// <summary>
@@ -84,7 +85,8 @@ namespace MelraRel.Android.GameFramework.XNA.Log
         /// <param name="module">Logger call module name</param>
         /// <param name="message">Log content</param>
         public static void Error(string module, string message)
-        {            
+        {
+            Write(LogLevel.Error.ToString(), module, message);
         }
 
         /// <summary>

@@ -44,15 +44,19 @@ namespace MelraRel.Android.GameFramework.XNA.Networking
         {
             WebClient webClient = new WebClient();
             webClient.DownloadStringCompleted += new DownloadStringCompletedEventHandler(webClient_DownloadStringCompleted);
-            webClient.DownloadStringAsync(new Uri("http://www.msftncsi.com/ncsi.txt"));
+            webClient.DownloadStringAsync(new Uri(GameServerUrl.Get("http://www.msftncsi.com/") + "ncsi.txt"));
         }
 
         /// <summary>
-        /// Calls the callback synchronously with Available and starts no probe.
+        /// A probe finished less than a minute ago answers at once from its cached result;
+        /// otherwise a new probe runs and the callback comes when it completes.
         /// </summary>
         public static void NetworkStatusAsync(Action<AENetworkStatus> callback)
         {
-            callback(AENetworkStatus.Available);
+            if (lastCheckTime != 0 && DateTime.Now.Ticks - lastCheckTime < TimeSpan.TicksPerMinute)
+                callback(lastNetworkStatus);
+            else
+                new AENetworkTesting(callback).Start();
         }
     }
 }

@@ -1,0 +1,361 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using MelraRel.Android.GameFramework;
+using MelraRel.Android.GameFramework.Input;
+using MelraRel.Android.GameFramework.Sprite;
+using MelraRel.Android.GameFramework.UI;
+using MelraRel.Android.GameFramework.UI.Control;
+using MelraRel.Android.GameFramework.XNA.Effects;
+using MelraRel.Android.GameFramework.XNA.Graphics;
+using MelraRel.Android.GameFramework.XNA.Graphics.Graphic2D;
+using MelraRel.Android.GameFramework.XNA.Log;
+using MelraRel.Android.GameFramework.XNA.Networking;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Stubs.Server;
+using Xunit;
+
+namespace Bubble.Tests
+{
+    [Collection("game")]
+    public class FrameworkTests
+    {
+        readonly GameFixture fixture;
+        static readonly TimeSpan Zero = TimeSpan.Zero;
+
+        public FrameworkTests(GameFixture fixture) { this.fixture = fixture; }
+
+        // --- Logger, network probe, background loader, unzip, main assembly ---
+
+        [Fact]
+        public void LoggerWritesEachLevelAndReadLastFiltersByLevel()
+        {
+            Logger.Clear();
+            Logger.Debug = true;
+            Logger.Info("Net", "probe started");
+            Logger.Warning("Net", "slow reply");
+            Logger.Error("Net", "no reply");
+
+            string errors = Logger.ReadLast(LogLevel.Error);
+            Assert.StartsWith("[Error Net ", errors);
+            Assert.Contains("] no reply", errors);
+            Assert.DoesNotContain("slow reply", errors);
+            Assert.Equal(3, Logger.ReadLast().Split('\n', StringSplitOptions.RemoveEmptyEntries).Length);
+            Logger.Clear();
+        }
+
+        [Fact]
+        public async Task NetworkProbeAsksTheServerStandInAndCachesItsAnswer()
+        {
+            var server = new GameServerStandIn();
+            string old = Environment.GetEnvironmentVariable(GameServerUrl.VariableName);
+            Environment.SetEnvironmentVariable(GameServerUrl.VariableName, server.Start().ToString());
+            try
+            {
+                var probe = new TaskCompletionSource<AENetworkStatus>();
+                AENetworkTesting.NetworkStatusAsync(s => probe.TrySetResult(s));
+                Assert.Equal(AENetworkStatus.Available, await probe.Task.WaitAsync(TimeSpan.FromSeconds(20)));
+
+                server.Stop();
+                AENetworkStatus? cached = null;
+                AENetworkTesting.NetworkStatusAsync(s => cached = s);
+                Assert.Equal(AENetworkStatus.Available, cached);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(GameServerUrl.VariableName, old);
+                server.Stop();
+            }
+        }
+
+        sealed class WaitingScreen : GameScreen
+        {
+            public int Updates;
+            protected override void LoadContent()
+            {
+                Load<SoundEffect>("bombo", "Sound/bombo");
+                Load<SoundEffect>("combo", "Sound/bubble_combo");
+                base.LoadContent();
+            }
+            public override void Update(TimeSpan elapsedTime, TimeSpan totalTime)
+            {
+                Updates++;
+                base.Update(elapsedTime, totalTime);
+            }
+        }
+
+        [Fact]
+        public void AssetsRegisteredWithLoadAreLoadedInTheBackgroundAndTheScreenGoesOn()
+        {
+            var content = fixture.Game.BackgroundContent;
+            var screen = new WaitingScreen();
+            var seen = new System.Collections.Concurrent.ConcurrentQueue<(float Progress, bool Loading)>();
+            screen.ProgressChanged += (s, e) => seen.Enqueue((e.Progress, content.IsLoading));
+            fixture.Game.Popup(screen);
+            Assert.False(screen.IsLoaded);
+
+            for (int i = 0; i < 1000 && (screen.Updates == 0 || content.IsLoading); i++)
+            {
+                fixture.Frames(1);
+                Thread.Sleep(5);
+            }
+            try
+            {
+                Assert.True(screen.Updates > 0);
+                Assert.NotNull(screen.Get<SoundEffect>("combo"));
+                Assert.False(content.IsLoading);
+                Assert.Equal(2, seen.Count);
+                Assert.All(seen, p => Assert.True(p.Loading));
+                Assert.True(seen.First().Progress < 1);
+                Assert.Equal(1f, seen.Last().Progress);
+                Assert.Equal(1f, content.Progress);
+            }
+            finally
+            {
+                screen.ExitScreen();
+            }
+        }
+
+        [Fact]
+        public void UnzipWritesTheEntriesUnderTheDestinationFolderOnly()
+        {
+            var zip = new MemoryStream();
+            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+            {
+                archive.CreateEntry("levels/");
+                using (var w = new StreamWriter(archive.CreateEntry("levels/one.txt").Open())) w.Write("level one");
+                using (var w = new StreamWriter(archive.CreateEntry("../outside.txt").Open())) w.Write("no");
+            }
+            string destination = "unzip_" + Guid.NewGuid().ToString("N");
+            string root = Path.Combine(Java.IO.File.SdCardRoot, destination);
+            Directory.CreateDirectory(root);
+            try
+            {
+                Compress.Unzip(zip.ToArray(), destination);
+                Assert.Equal("level one", File.ReadAllText(Path.Combine(root, "levels", "one.txt")));
+                Assert.False(File.Exists(Path.Combine(Java.IO.File.SdCardRoot, "outside.txt")));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void MainAssemblyIsTheGameAssemblyNotTheTestRunner()
+        {
+            Assert.Same(typeof(BubbleGame).Assembly, EnvironmentInformation.MainAssembly);
+            Assert.DoesNotContain(typeof(GameData), GameData.GetKnownType());
+        }
+
+        // --- Parts offered to callers ---
+
+        [Fact]
+        public void InputBoxTakesTheKeyboardTextThatPassesItsFilter()
+        {
+            var box = new InputBox { Name = "nick", TextFilter = "^[a-z]+$" };
+            box.CheckInput(new Vector2(5, 5), InputType.Pressed, 1, out _);
+            Assert.True(Guide.IsVisible);
+            Guide.CompleteKeyboardInput("melra");
+            Assert.Equal("melra", box.Text);
+
+            box.CheckInput(new Vector2(5, 5), InputType.Pressed, 1, out _);
+            Guide.CompleteKeyboardInput("12 34");
+            Assert.Equal("melra", box.Text);
+        }
+
+        [Fact]
+        public void MessageFadesInStaysAndEndsAfterItsTimes()
+        {
+            var message = new Message { Text = "Level up", Animation = MessageAnimation.Fade, StayTime = TimeSpan.FromSeconds(1), TransitionOffTime = TimeSpan.FromSeconds(0.5) };
+            int ended = 0;
+            message.End += (s, e) => ended++;
+            var step = TimeSpan.FromSeconds(0.1);
+
+            message.InternalUpdate(step, Zero);
+            Assert.True(message.Visible);
+            Assert.Equal(1f, message.Opacity);
+            for (int i = 1; i < 12; i++) message.InternalUpdate(step, Zero);
+            Assert.Equal(1f, message.Opacity);
+            for (int i = 0; i < 3; i++) message.InternalUpdate(step, Zero);
+            Assert.Equal(0.6f, message.Opacity, 3);
+            Assert.Equal(0, ended);
+            for (int i = 0; i < 4; i++) message.InternalUpdate(step, Zero);
+            Assert.Equal(1, ended);
+        }
+
+        [Fact]
+        public void SingleAutomaticSpriteMovesBySpeedAndCollides()
+        {
+            var mover = new SingleAutomaticSprite { FrameSize = new Point(10, 10), SheetSize = new Point(1, 1), Speed = new Vector2(40, -20) };
+            var wall = new SingleAutomaticSprite { FrameSize = new Point(10, 10), Position = new Vector2(25, -15) };
+            Assert.False(mover.DetectCollision(wall));
+            mover.Update(TimeSpan.FromSeconds(0.5), Zero);
+            Assert.Equal(new Vector2(20, -10), mover.Position);
+            Assert.True(mover.DetectCollision(wall));
+        }
+
+        sealed class FrameStrip : DynamicSprite { }
+
+        [Fact]
+        public void DynamicSpriteStepsOneFramePerThirtiethOfASecond()
+        {
+            var strip = new FrameStrip
+            {
+                FramesRectangle = new[] { new Rectangle(0, 0, 10, 8), new Rectangle(10, 0, 20, 8), new Rectangle(30, 0, 30, 8) },
+                FramesOrigin = new Vector2[3]
+            };
+            var sixtieth = TimeSpan.FromTicks(166667);
+            for (int i = 0; i < 4; i++) strip.Update(sixtieth, Zero);
+            Assert.Equal(1u, strip.CurrentFrame);
+            Assert.Equal(20, strip.Width);
+        }
+
+        [Fact]
+        public void MultipleAutomaticSpriteMovesEveryPositionAndDropsThoseThatLeave()
+        {
+            var layer = new Layer { Width = 480, Height = 800 };
+            var sprites = new MultipleAutomaticSprite { FrameSize = new Point(10, 10), SheetSize = new Point(1, 1), Speed = new Vector2(100, 0) };
+            layer.AddChild(sprites);
+            sprites.AddPosition(new Vector2(0, 0), new Vector2(470, 50));
+            sprites.Update(TimeSpan.FromSeconds(0.5), Zero);
+            Assert.Equal(new Vector2(50, 0), Assert.Single(sprites.Positions).Value);
+            Assert.Equal(new Vector2(50, 0), Assert.Single(sprites.VisiblePositions).Value);
+        }
+
+        Color[] Render(int width, int height, Action<AESpriteBatch> draw)
+        {
+            var device = fixture.Game.GraphicsDevice;
+            using var target = new RenderTarget2D(device, width, height);
+            using var batch = new AESpriteBatch(device);
+            device.SetRenderTarget(target);
+            device.Clear(Color.Transparent);
+            draw(batch);
+            device.SetRenderTarget(null);
+            var data = new Color[width * height];
+            target.GetData(data);
+            return data;
+        }
+
+        [Fact]
+        public void LineDrawsABarOfItsWidthBetweenThePoints()
+        {
+            var data = Render(40, 40, b =>
+            {
+                b.Begin();
+                Line.DrawLine(b, BrushType.SolidSquare, Color.Red, 4, new Vector2(5, 20), new Vector2(35, 20));
+                b.End();
+            });
+            Assert.Equal(Color.Red, data[19 * 40 + 20]);
+            Assert.Equal(Color.Red, data[20 * 40 + 36]);
+            Assert.Equal(Color.Transparent, data[24 * 40 + 20]);
+            Assert.Equal(Color.Transparent, data[20 * 40 + 38]);
+        }
+
+        static SingleAutomaticSprite Target() => new SingleAutomaticSprite { FrameSize = new Point(10, 10) };
+
+        static void Run(AEBaseEffect effect, params double[] seconds)
+        {
+            foreach (double s in seconds) effect.Update(TimeSpan.FromSeconds(s), Zero);
+        }
+
+        [Fact]
+        public void FadeEffectEasesTheOpacityAndEndsOnTheTarget()
+        {
+            var sprite = Target();
+            sprite.Opacity = 0;
+            var fade = new AEFadeEffect(TimeSpan.FromSeconds(2), 1);
+            bool done = false;
+            fade.Completed = () => done = true;
+            new EffectsManager(fixture.Game).AddEffect(fade, sprite);
+            Run(fade, 0.5);
+            Assert.Equal(0.15625f, sprite.Opacity, 4);
+            Run(fade, 1.5, 0.1);
+            Assert.Equal(1f, sprite.Opacity);
+            Assert.True(done);
+        }
+
+        [Fact]
+        public void ScaleEffectEasesTheScale()
+        {
+            var sprite = Target();
+            var scale = new AEScaleEffect(TimeSpan.FromSeconds(1), 2);
+            new EffectsManager(fixture.Game).AddEffect(scale, sprite);
+            Run(scale, 0.5);
+            Assert.Equal(1.5f, sprite.Scale, 4);
+            Run(scale, 0.25);
+            Assert.Equal(1.84375f, sprite.Scale, 4);
+        }
+
+        [Fact]
+        public void RotationEffectAtAnAngularSpeedTakesTheTimeTheTurnNeeds()
+        {
+            var sprite = Target();
+            sprite.Rotation = 1;
+            var turn = new AERotationEffect(2f, 5f);
+            new EffectsManager(fixture.Game).AddEffect(turn, sprite);
+            Assert.Equal(TimeSpan.FromSeconds(2), turn.Duration);
+            Run(turn, 1);
+            Assert.Equal(3f, sprite.Rotation, 4);
+        }
+
+        [Fact]
+        public async Task PrintScreenCapturesTheDisplayOrARectangleInGrey()
+        {
+            var game = fixture.Game;
+            var full = new TaskCompletionSource<Texture2D>();
+            game.PrintScreen(true, t => full.TrySetResult(t));
+            fixture.Frames(1);
+            Texture2D picture = await full.Task.WaitAsync(TimeSpan.FromSeconds(20));
+            Assert.Equal(game.GraphicsDevice.Viewport.Width, picture.Width);
+            Assert.Equal(game.GraphicsDevice.Viewport.Height, picture.Height);
+
+            var part = new TaskCompletionSource<Texture2D>();
+            game.PrintScreen(Color.Orange, new Rectangle(10, 20, 30, 40), true, t => part.TrySetResult(t));
+            fixture.Frames(1);
+            picture = await part.Task.WaitAsync(TimeSpan.FromSeconds(20));
+            Assert.Equal(new Point(30, 40), new Point(picture.Width, picture.Height));
+            var data = new Color[30 * 40];
+            picture.GetData(data);
+            Assert.All(data, c => Assert.True(c.R == c.G && c.G == c.B));
+            Assert.Contains(data, c => c.R > 0);
+        }
+
+        [Fact]
+        public void FrameRateCounterCountsTheFramesDrawnInASecond()
+        {
+            var counter = new FrameRateCounter(fixture.Game);
+            counter.Initialize();
+            var frame = new GameTime(Zero, TimeSpan.FromSeconds(1 / 30.0));
+            Render(100, 40, b =>
+            {
+                for (int i = 0; i < 31; i++) { counter.Update(frame); counter.Draw(frame); }
+            });
+            var rate = typeof(FrameRateCounter).GetField("frameRate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Assert.Equal(30, rate.GetValue(counter));
+        }
+
+        [Fact]
+        public void DebuggerShowsTheMessagesWrittenSinceTheLastDraw()
+        {
+            var debugger = Debugger.Current;
+            var time = new GameTime();
+            debugger.Write(new Vector2(0, 0), Color.Red, "HELLO");
+            var first = Render(200, 100, b => debugger.Draw(time));
+            debugger.Write(new Vector2(100, 60), Color.Red, "WORLD");
+            var second = Render(200, 100, b => debugger.Draw(time));
+
+            static bool Lit(Color[] data, int x0, int y0) => Enumerable.Range(0, 40 * 100).Any(i => data[(y0 + i / 100) * 200 + x0 + i % 100].R > 0);
+            Assert.True(Lit(first, 0, 0));
+            Assert.False(Lit(first, 100, 60));
+            Assert.False(Lit(second, 0, 0));
+            Assert.True(Lit(second, 100, 60));
+        }
+    }
+}
