@@ -119,7 +119,12 @@ def sound_xnb(ms=100, rate=22050):
     return xnb(['SoundEffectReader'], b7(1) + i32(len(fmt)) + fmt + i32(len(pcm)) + pcm + i32(0) + i32(0) + i32(ms))
 
 
-def colour(folder):
+KINDS = {'1': (60, 60, 60), '2': (255, 150, 150), '3': (160, 60, 200), '4': (40, 80, 230), '5': (255, 150, 30),
+         '6': (250, 220, 40), '7': (120, 200, 255), '8': (40, 190, 60), '9': (220, 30, 30)}  # bubbles_N by kind
+
+
+def colour(folder, name=''):
+    if name[:8] == 'bubbles_' and name[8:9] in KINDS: return KINDS[name[8]] + (200,)
     h = zlib.crc32(folder.encode())
     return (64 + h % 160, 64 + (h >> 8) % 160, 64 + (h >> 16) % 160, 160)
 
@@ -135,7 +140,7 @@ def textures():
         folder, fw, fh = size(head)
         for name, w, h in (size(x, f'{fw}x{fh}') for x in names.split()):
             for n in ([name[:-1], name[:-1] + '_chn'] if name.endswith('+') else [name]):
-                write(f'{C}{folder}/{n}.png', png(w, h, colour(folder)))
+                write(f'{C}{folder}/{n}.png', png(w, h, colour(folder, n)))
     for n, (w, h) in (('luckyfishing', (96, 96)), ('luckyfishing346x200', (346, 200))):
         write(f'002_Bubble/Recommend/{n}.png', png(w, h, colour('Recommend')))
 
