@@ -33,6 +33,7 @@ namespace Stubs.Server
             MapText("service/social/authorize", p => Social(IsAuthorized(p["platform"]) ? "ok" : "no"));
             MapText("service/social/share", p => { lock (Shares) Shares.Add(p); return Social("ok"); });
             MapFile("gamecenter/config.xml", Path.Combine(AppContext.BaseDirectory, "Server", "gamecenter-config.xml"));
+            new LeaderboardStandIn(this);
         }
 
         public Uri BaseUri { get; private set; }

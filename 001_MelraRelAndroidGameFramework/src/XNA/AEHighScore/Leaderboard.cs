@@ -21,148 +21,148 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
         /// <summary>
         /// 总测试服 
         /// </summary>
-        private const string MainTestUri = "http://203.0.113.10:9090/";
+        private static string MainTestUri => GameServerUrl.Get("http://203.0.113.10:9090/");
         //------验服地址------------
         /// <summary>
         /// 总验证服 
         /// </summary>
-        private const string MainProductUri = "https://leaderboard.example/";
+        private static string MainProductUri => GameServerUrl.Get("https://leaderboard.example/");
         
         //------测试服地址------------
         /// <summary>
         /// 高分榜主服务器测试 
         /// </summary>
-        private const string HighScoreMainTestUri = MainTestUri+"LeaderBoard/";
+        private static string HighScoreMainTestUri => MainTestUri+"LeaderBoard/";
         //------验服地址------------
         /// <summary>
         /// 高分榜主服务器 
         /// </summary>
-        private const string HighScoreMainProductUri = MainProductUri+"LeaderBoard/";
+        private static string HighScoreMainProductUri => MainProductUri+"LeaderBoard/";
         //------测试服地址------------
         /// <summary>
         /// 服务器测试 
         /// </summary>
-        private const string SocialTestUri = MainTestUri+"Social/";
+        private static string SocialTestUri => MainTestUri+"Social/";
         //------验服地址------------
         /// <summary>
         /// 社交服务器 
         /// </summary>
-        private const string SocialProductUri = MainProductUri+"Social/";
+        private static string SocialProductUri => MainProductUri+"Social/";
         //------测试服地址------------
         /// <summary>
         /// 用户登录测试 
         /// </summary>
-        private const string UserLoginTestUri = MainTestUri+"Social/userLogin";
+        private static string UserLoginTestUri => MainTestUri+"Social/userLogin";
         //------验服地址------------
         /// <summary>
         /// 用户登录 
         /// </summary>
-        private const string UserLoginProductUri = MainProductUri+"Social/userLogin";
+        private static string UserLoginProductUri => MainProductUri+"Social/userLogin";
         //------测试服地址------------
         /// <summary>
         /// 用户信息修改测试
         /// </summary>
-        private const string UserInfoUpdateTestUri = MainTestUri+"Social/userInfo";
+        private static string UserInfoUpdateTestUri => MainTestUri+"Social/userInfo";
         //------验服地址------------
         /// <summary>
         /// 用户信息修改
         /// </summary>
-        private const string UserInfoUpdateProductUri = MainProductUri+"Social/userInfo";
+        private static string UserInfoUpdateProductUri => MainProductUri+"Social/userInfo";
         //------地址------------
         /// <summary>
         /// 获取用户位置
         /// </summary>
-        private const string UserLocationGetUri = "http://location.example/whatismyip";
+        private static string UserLocationGetUri => GameServerUrl.Get("http://location.example/") + "whatismyip";
         //------测试服地址------------
         /// <summary>
         /// 用户汇报分数测试
         /// </summary>
-        private const string UserSubmitScoreTestUri = HighScoreMainTestUri+"score_save";
+        private static string UserSubmitScoreTestUri => HighScoreMainTestUri+"score_save";
         //------验服地址------------
         /// <summary>
         /// 用户汇报分数
         /// </summary>
-        private const string UserSubmitScoreProductUri = HighScoreMainProductUri+"score_save";
+        private static string UserSubmitScoreProductUri => HighScoreMainProductUri+"score_save";
         //------测试服地址------------
         /// <summary>
         /// 用户24小时成绩获取测试
         /// </summary>
-        private const string UserDayScoreGetTestUri = HighScoreMainTestUri+"highscore_day";
+        private static string UserDayScoreGetTestUri => HighScoreMainTestUri+"highscore_day";
         //------验服地址------------
         /// <summary>
         /// 用户24小时成绩获取
         /// </summary>
-        private const string UserDayScoreGetProductUri = HighScoreMainProductUri+"highscore_day";
+        private static string UserDayScoreGetProductUri => HighScoreMainProductUri+"highscore_day";
         //------测试服地址------------
         /// <summary>
         /// 用户周最高成绩获取测试
         /// </summary>
-        private const string UserWeeklyScoreGetTestUri = HighScoreMainTestUri+"highscore_week";
+        private static string UserWeeklyScoreGetTestUri => HighScoreMainTestUri+"highscore_week";
         //------验服地址------------
         /// <summary>
         /// 用户周最高成绩获取
         /// </summary>
-        private const string UserWeeklyScoreGetProductUri = HighScoreMainProductUri+"highscore_week";
+        private static string UserWeeklyScoreGetProductUri => HighScoreMainProductUri+"highscore_week";
         //------测试服地址------------
         /// <summary>
         /// 用户全期最高成绩获取测试
         /// </summary>
-        private const string UserAllScoreGetTestUri = HighScoreMainTestUri+"highscore_all";
+        private static string UserAllScoreGetTestUri => HighScoreMainTestUri+"highscore_all";
         //------验服地址------------
         /// <summary>
         /// 用户全期最高成绩获取
         /// </summary>
-        private const string UserAllScoreGetProductUri = HighScoreMainProductUri+"highscore_all";
+        private static string UserAllScoreGetProductUri => HighScoreMainProductUri+"highscore_all";
         //------测试服地址------------
         /// <summary>
         /// 取得全体用户近24小时成绩所排位置测试   仅验证OK
         /// </summary>
-        private const string UserMy24HourScoreRankingGetTestUri = HighScoreMainTestUri+"myscore_day";
+        private static string UserMy24HourScoreRankingGetTestUri => HighScoreMainTestUri+"myscore_day";
         //------验服地址------------
         /// <summary>
         /// 取得全体用户近24小时成绩所排位置
         /// </summary>
-        private const string UserMy24HourScoreRankingGetProductUri = HighScoreMainProductUri+"myscore_day";
+        private static string UserMy24HourScoreRankingGetProductUri => HighScoreMainProductUri+"myscore_day";
         //------测试服地址------------
         /// <summary>
         /// 获取全体用户历史成绩所排位置测试
         /// </summary>
-        private const string UserMyAllScoreRankingGetTestUri = HighScoreMainTestUri+"myscore_all";
+        private static string UserMyAllScoreRankingGetTestUri => HighScoreMainTestUri+"myscore_all";
         //------验服地址------------
         /// <summary>
         /// 获取全体用户历史成绩所排位置
         /// </summary>
-        private const string UserMyAllScoreRankingGetProductUri = HighScoreMainProductUri+"myscore_all";
+        private static string UserMyAllScoreRankingGetProductUri => HighScoreMainProductUri+"myscore_all";
         //------测试服地址------------
         /// <summary>
         /// 查询指定用户的最新一天成绩排名(名次)测试
         /// </summary>
-        private const string UserMyScoreRankingOfDayGetTestUri = HighScoreMainTestUri+"myscore_myday";
+        private static string UserMyScoreRankingOfDayGetTestUri => HighScoreMainTestUri+"myscore_myday";
         //------验服地址------------
         /// <summary>
         /// 查询指定用户的最新一天成绩排名(名次)
         /// </summary>
-        private const string UserMyScoreRankingOfDayGetProductUri = HighScoreMainProductUri+"myscore_myday";
+        private static string UserMyScoreRankingOfDayGetProductUri => HighScoreMainProductUri+"myscore_myday";
         //------测试服地址------------
         /// <summary>
         /// 查询指定用户的最新一周成绩排名(名次)测试
         /// </summary>
-        private const string UserMyScoreRankingOfWeekGetTestUri = HighScoreMainTestUri+"myscore_myweek";
+        private static string UserMyScoreRankingOfWeekGetTestUri => HighScoreMainTestUri+"myscore_myweek";
         //------验服地址------------
         /// <summary>
         /// 查询指定用户的最新一周成绩排名(名次)
         /// </summary>
-        private const string UserMyScoreRankingOfWeekGetProductUri = HighScoreMainProductUri+"myscore_myweek";
+        private static string UserMyScoreRankingOfWeekGetProductUri => HighScoreMainProductUri+"myscore_myweek";
         //------测试服地址------------
         /// <summary>
         /// 查询指定用户的全部成绩排名(名次)测试
         /// </summary>
-        private const string UserMyScoreRankingOfAllGetTestUri = HighScoreMainTestUri+"myscore_myall";
+        private static string UserMyScoreRankingOfAllGetTestUri => HighScoreMainTestUri+"myscore_myall";
         //------验服地址------------
         /// <summary>
         /// 查询指定用户的全部成绩排名(名次)
         /// </summary>
-        private const string UserMyScoreRankingOfAllGetProductUri = HighScoreMainProductUri+"myscore_myall";
+        private static string UserMyScoreRankingOfAllGetProductUri => HighScoreMainProductUri+"myscore_myall";
 
         #region 错误code
         /// <summary>

@@ -10,11 +10,8 @@ using Microsoft.Xna.Framework;
 using MelraRel.Android.GameFramework.XNA.AEHighScore;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 using MelraRel.Android.GameFramework.XNA.AEHighScore.LeaderBoard;
-using MelraRel.Android.GameFramework.XNA.AEHighScore.User;
 using System.Threading.Tasks;
-using MelraRel.Android.GameFramework.XNA.Utils;
 using Microsoft.Xna.Framework.Input.Touch;
-using MelraRel.Android.GameFramework.Messages;
 using System.Globalization;
 
 namespace MelraRel.Android.GameFramework.XNA.UI
@@ -1104,9 +1101,9 @@ namespace MelraRel.Android.GameFramework.XNA.UI
 
 
                 user_localRecords.Clear();
-                user_24hRecords.records.Clear();
-                user_weeklyhRecords.records.Clear();
-                user_historyRecords.records.Clear();
+                user_24hRecords.rows.Clear();
+                user_weeklyhRecords.rows.Clear();
+                user_historyRecords.rows.Clear();
 
             }
             currentMode = tempMode;
@@ -1152,9 +1149,9 @@ namespace MelraRel.Android.GameFramework.XNA.UI
             weeklyRecordsLabel.Clear();
             historyRecordsLabel.Clear();
 
-            user_24hRecords.records.Clear();
-            user_weeklyhRecords.records.Clear();
-            user_historyRecords.records.Clear();
+            user_24hRecords.rows.Clear();
+            user_weeklyhRecords.rows.Clear();
+            user_historyRecords.rows.Clear();
 
             if (SubmitBtn_Released != null)
             {
@@ -1195,7 +1192,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                     // Online lists are fetched only the first time a tab is opened, or after a
                     // submit set the refresh flag. Otherwise switching tabs reuses the cached rows
                     // and their UI.
-                    if (this.user_24hRecords.records.Count == 0 || isNeedRefreshHighScoreRank)
+                    if (this.user_24hRecords.rows.Count == 0 || isNeedRefreshHighScoreRank)
                     {
                         Load24hRecords();
                     }
@@ -1203,7 +1200,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                 else if (type == HighScoreListType.Weekly)
                 {
                     weekBtn.Background = menuOn;
-                    if (this.user_weeklyhRecords.records.Count == 0 || isNeedRefreshHighScoreRank)
+                    if (this.user_weeklyhRecords.rows.Count == 0 || isNeedRefreshHighScoreRank)
                     {
                         LoadWeeklyRecords();
                     }
@@ -1211,7 +1208,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                 else if (type == HighScoreListType.History)
                 {
                     historyBtn.Background = menuOn;
-                    if (this.user_historyRecords.records.Count == 0 || isNeedRefreshHighScoreRank)
+                    if (this.user_historyRecords.rows.Count == 0 || isNeedRefreshHighScoreRank)
                     {
                         LoadHistoryRecords();
                     }
@@ -1251,7 +1248,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                 isShowLoading = true;
                 // Pages are requested by 1-based inclusive position, continuing after what is
                 // already held. With 20 records loaded this asks for 21 to 30.
-                Leaderboard.Current.Get24h_Score(currentMode.ModeName, user_24hRecords.records.Count + 1, user_24hRecords.records.Count + OnceLoadRecordCount, Load24hRecordsComplete);
+                Leaderboard.Current.Get24h_Score(currentMode.ModeName, user_24hRecords.rows.Count + 1, user_24hRecords.rows.Count + OnceLoadRecordCount, Load24hRecordsComplete);
             });
 
         }
@@ -1271,16 +1268,16 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                 // The loading flag is cleared only when the page returned rows or the call failed.
                 // An empty page leaves it set, so scrolling to the bottom asks for nothing more
                 // until the mode changes or a submit.
-                if (temp.records.Count > 0)
+                if (temp.rows.Count > 0)
                 {
-                    foreach (var rec in temp.records)
+                    foreach (var rec in temp.rows)
                     {
                         // A page can overlap rows already held, for example when rankings shift
                         // between requests, so rows are kept only if their userid is not yet in
                         // the list.
-                        if (user_24hRecords.records.All(r => r.userid != rec.userid))
+                        if (user_24hRecords.rows.All(r => r.userid != rec.userid))
                         {
-                            user_24hRecords.records.Add(rec);
+                            user_24hRecords.rows.Add(rec);
                         }
                     }
                     // Only rows beyond those already built get UI, because the builder skips
@@ -1306,7 +1303,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                 // 开始加载时先把加载标识设为true
                 isLoadWeeklyRecord = true;
                 isShowLoading = true;
-                Leaderboard.Current.GetWeekly_Score(currentMode.ModeName, user_weeklyhRecords.records.Count + 1, user_weeklyhRecords.records.Count + OnceLoadRecordCount, LoadWeeklyRecordsComplete);
+                Leaderboard.Current.GetWeekly_Score(currentMode.ModeName, user_weeklyhRecords.rows.Count + 1, user_weeklyhRecords.rows.Count + OnceLoadRecordCount, LoadWeeklyRecordsComplete);
             });
 
         }
@@ -1322,13 +1319,13 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                 // 停止加载标记
                 isShowLoading = false;
                 UserRecords temp = gsr.State as UserRecords;
-                if (temp.records.Count > 0)
+                if (temp.rows.Count > 0)
                 {
-                    foreach (var rec in temp.records)
+                    foreach (var rec in temp.rows)
                     {
-                        if (user_weeklyhRecords.records.All(r => r.userid != rec.userid))
+                        if (user_weeklyhRecords.rows.All(r => r.userid != rec.userid))
                         {
-                            user_weeklyhRecords.records.Add(rec);
+                            user_weeklyhRecords.rows.Add(rec);
                         }
                     }
                     ProductRecordsUI(HighScoreListType.Weekly);
@@ -1352,7 +1349,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                 // 开始加载时先把加载标识设为true
                 isLoadHistoryRecord = true;
                 isShowLoading = true;
-                Leaderboard.Current.GetAll_Score(currentMode.ModeName, user_historyRecords.records.Count + 1, user_historyRecords.records.Count + OnceLoadRecordCount, LoadHistoryRecordsComplete);
+                Leaderboard.Current.GetAll_Score(currentMode.ModeName, user_historyRecords.rows.Count + 1, user_historyRecords.rows.Count + OnceLoadRecordCount, LoadHistoryRecordsComplete);
             });
 
         }
@@ -1368,13 +1365,13 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                 // 停止加载标记
                 isShowLoading = false;
                 UserRecords temp = gsr.State as UserRecords;
-                if (temp.records.Count > 0)
+                if (temp.rows.Count > 0)
                 {
-                    foreach (var rec in temp.records)
+                    foreach (var rec in temp.rows)
                     {
-                        if (user_historyRecords.records.All(r => r.userid != rec.userid))
+                        if (user_historyRecords.rows.All(r => r.userid != rec.userid))
                         {
-                            user_historyRecords.records.Add(rec);
+                            user_historyRecords.rows.Add(rec);
                         }
                     }
                     ProductRecordsUI(HighScoreListType.History);
@@ -1447,25 +1444,25 @@ namespace MelraRel.Android.GameFramework.XNA.UI
         {
             // A null rank or an empty score hides the own-score area. This is also the state until
             // the rank request returns.
-            if (userRank != null && !string.IsNullOrEmpty(userRank.score))
+            if (userRank != null && userRank.number != null && !string.IsNullOrEmpty(userRank.number.score))
             {
                 ShowOrHideOwnScoreRank(true);
 
-                scoreContent2Label.Text = userRank.score;
+                scoreContent2Label.Text = userRank.number.score;
                 scoreContent2Label.Position = scoreContent1Label.Position + new Vector2(scoreContent1Label.Font.MeasureString(scoreContent1Label.Text).X + 5, -5);
                 scoreContent3Label.Text = embeddedContent.GetString("HS_scoreContent3Label");
                 scoreContent3Label.Position = scoreContent2Label.Position + new Vector2(scoreContent2Label.Font.MeasureString(scoreContent2Label.Text).X + 5, 5);
 
                 // This is the count of online rows loaded so far, not a server-side total, so it
                 // grows as pages are fetched by scrolling.
-                rankContent2Label.Text = userRecords.records.Count.ToString();
+                rankContent2Label.Text = userRecords.rows.Count.ToString();
                 rankContent2Label.Position = rankContent1Label.Position + new Vector2(rankContent1Label.Font.MeasureString(rankContent1Label.Text).X + 5, -8);
                 rankContent3Label.Text = embeddedContent.GetString("HS_rankContent3Label");
                 rankContent3Label.Position = new Vector2(rankContent2Label.Position.X + rankContent2Label.Font.MeasureString(rankContent2Label.Text).X + 10, rankContent1Label.Position.Y);
                 // The rank is the 1-based position of the first loaded row whose score string
                 // equals the user's. If no loaded row matches, IndexOf gives -1, so the text
                 // becomes "0".
-                rankContent4Label.Text = (userRecords.records.IndexOf(userRecords.records.Where(u => u.score == userRank.score).FirstOrDefault()) + 1).ToString();
+                rankContent4Label.Text = (userRecords.rows.IndexOf(userRecords.rows.Where(u => u.score == userRank.number.score).FirstOrDefault()) + 1).ToString();
                 rankContent4Label.Position = rankContent3Label.Position + new Vector2(rankContent3Label.Font.MeasureString(rankContent3Label.Text).X + 5, -8);
                 rankContent5Label.Text = embeddedContent.GetString("HS_rankContent5Label");
                 rankContent5Label.Position = rankContent4Label.Position + new Vector2(rankContent4Label.Font.MeasureString(rankContent4Label.Text).X + 5, 5);
@@ -1593,7 +1590,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
 
         private void Product24hRecordsUI()
         {
-            for (int i = 0; i < user_24hRecords.records.Count; i++)
+            for (int i = 0; i < user_24hRecords.rows.Count; i++)
             {
                 if (i >= _24hRecordsLabel.Count)
                 {
@@ -1605,7 +1602,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                     rankingLabel.Font = rankNoFont;
                     rankingLabel.Color = new Color(213, 213, 213);
                     rankingLabel.Alignment = AlignmentType.Center;
-                    switch (user_24hRecords.records[i].seq)
+                    switch (user_24hRecords.rows[i].seq)
                     {
                         case 1:
                             rankingLabel.Background = no1;
@@ -1617,7 +1614,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                             rankingLabel.Background = no3;
                             break;
                         default:
-                            rankingLabel.Text = user_24hRecords.records[i].seq.ToString();
+                            rankingLabel.Text = user_24hRecords.rows[i].seq.ToString();
                             break;
                     }
                     if (rankingLabel.Background != null)
@@ -1634,13 +1631,13 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                     Label headPicLabel = new Label();
                     // A missing icon, or a number above the avatar count, falls back to the first
                     // avatar. The icon must be a numeric string for Convert.ToInt32.
-                    if (string.IsNullOrEmpty(user_24hRecords.records[i].icon))
+                    if (string.IsNullOrEmpty(user_24hRecords.rows[i].icon))
                     {
                         headPicLabel.Background = avatarPics[0];
                     }
                     else
                     {
-                        int icon = Convert.ToInt32(user_24hRecords.records[i].icon);
+                        int icon = Convert.ToInt32(user_24hRecords.rows[i].icon);
                         if (icon > avatarPics.Count)
                         {
                             headPicLabel.Background = avatarPics[0];
@@ -1661,7 +1658,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                     Label usernameLabel = new Label();
                     usernameLabel.Font = listNameFont;
                     usernameLabel.Color = usernameColor;
-                    usernameLabel.Text = user_24hRecords.records[i].user_display_name;
+                    usernameLabel.Text = user_24hRecords.rows[i].user_display_name;
                     usernameLabel.Alignment = AlignmentType.Center;
                     usernameLabel.Origin = new Vector2(usernameLabel.Font.MeasureString(usernameLabel.Text).X / 2, usernameLabel.Font.MeasureString(usernameLabel.Text).Y / 2);
                     usernameLabel.Position = record.Position + new Vector2(nicknameToLeft + usernameLabel.Origin.X, record.Height / 2);
@@ -1670,7 +1667,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                     Label scoreLabel = new Label();
                     scoreLabel.Font = listScoreFont;
                     scoreLabel.Color = userScoreColor;
-                    scoreLabel.Text = user_24hRecords.records[i].score;
+                    scoreLabel.Text = user_24hRecords.rows[i].score;
                     scoreLabel.Origin = new Vector2(scoreLabel.Font.MeasureString(scoreLabel.Text).X / 2, scoreLabel.Font.MeasureString(scoreLabel.Text).Y / 2);
                     scoreLabel.Position = record.Position + new Vector2(record.Width - scoreToRight - scoreLabel.Origin.X, record.Height / 2);
                     _24hRecordsLayer.AddChild(scoreLabel);
@@ -1681,7 +1678,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
 
         private void ProductWeeklyRecordsUI()
         {
-            for (int i = 0; i < user_weeklyhRecords.records.Count; i++)
+            for (int i = 0; i < user_weeklyhRecords.rows.Count; i++)
             {
                 if (i >= weeklyRecordsLabel.Count)
                 {
@@ -1693,7 +1690,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                     rankingLabel.Font = rankNoFont;
                     rankingLabel.Color = new Color(213, 213, 213);
                     rankingLabel.Alignment = AlignmentType.Center;
-                    switch (user_weeklyhRecords.records[i].seq)
+                    switch (user_weeklyhRecords.rows[i].seq)
                     {
                         case 1:
                             rankingLabel.Background = no1;
@@ -1705,7 +1702,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                             rankingLabel.Background = no3;
                             break;
                         default:
-                            rankingLabel.Text = user_weeklyhRecords.records[i].seq.ToString();
+                            rankingLabel.Text = user_weeklyhRecords.rows[i].seq.ToString();
                             break;
                     }
                     if (rankingLabel.Background != null)
@@ -1720,13 +1717,13 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                     weeklyRecordsLayer.AddChild(rankingLabel);
 
                     Label headPicLabel = new Label();
-                    if (string.IsNullOrEmpty(user_weeklyhRecords.records[i].icon))
+                    if (string.IsNullOrEmpty(user_weeklyhRecords.rows[i].icon))
                     {
                         headPicLabel.Background = avatarPics[0];
                     }
                     else
                     {
-                        int icon = Convert.ToInt32(user_weeklyhRecords.records[i].icon);
+                        int icon = Convert.ToInt32(user_weeklyhRecords.rows[i].icon);
                         if (icon > avatarPics.Count)
                         {
                             headPicLabel.Background = avatarPics[0];
@@ -1747,7 +1744,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                     Label usernameLabel = new Label();
                     usernameLabel.Font = listNameFont;
                     usernameLabel.Color = usernameColor;
-                    usernameLabel.Text = user_weeklyhRecords.records[i].user_display_name;
+                    usernameLabel.Text = user_weeklyhRecords.rows[i].user_display_name;
                     usernameLabel.Alignment = AlignmentType.Center;
                     usernameLabel.Origin = new Vector2(usernameLabel.Font.MeasureString(usernameLabel.Text).X / 2, usernameLabel.Font.MeasureString(usernameLabel.Text).Y / 2);
                     usernameLabel.Position = record.Position + new Vector2(nicknameToLeft + usernameLabel.Origin.X, record.Height / 2);
@@ -1756,7 +1753,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                     Label scoreLabel = new Label();
                     scoreLabel.Font = listScoreFont;
                     scoreLabel.Color = userScoreColor;
-                    scoreLabel.Text = user_weeklyhRecords.records[i].score;
+                    scoreLabel.Text = user_weeklyhRecords.rows[i].score;
                     scoreLabel.Origin = new Vector2(scoreLabel.Font.MeasureString(scoreLabel.Text).X / 2, scoreLabel.Font.MeasureString(scoreLabel.Text).Y / 2);
                     scoreLabel.Position = record.Position + new Vector2(record.Width - scoreToRight - scoreLabel.Origin.X, record.Height / 2);
                     weeklyRecordsLayer.AddChild(scoreLabel);
@@ -1766,7 +1763,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
 
         private void ProductHistoryhRecordsUI()
         {
-            for (int i = 0; i < user_historyRecords.records.Count; i++)
+            for (int i = 0; i < user_historyRecords.rows.Count; i++)
             {
                 if (i >= historyRecordsLabel.Count)
                 {
@@ -1778,7 +1775,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                     rankingLabel.Font = rankNoFont;
                     rankingLabel.Alignment = AlignmentType.Center;
                     rankingLabel.Color = new Color(213, 213, 213);
-                    switch (user_historyRecords.records[i].seq)
+                    switch (user_historyRecords.rows[i].seq)
                     {
                         case 1:
                             rankingLabel.Background = no1;
@@ -1790,7 +1787,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                             rankingLabel.Background = no3;
                             break;
                         default:
-                            rankingLabel.Text = user_historyRecords.records[i].seq.ToString();
+                            rankingLabel.Text = user_historyRecords.rows[i].seq.ToString();
                             break;
                     }
                     if (rankingLabel.Background != null)
@@ -1804,13 +1801,13 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                     rankingLabel.Position = record.Position + new Vector2(rankingLabelToLeft, record.Height / 2);
                     historyRecordsLayer.AddChild(rankingLabel);
                     Label headPicLabel = new Label();
-                    if (string.IsNullOrEmpty(user_historyRecords.records[i].icon))
+                    if (string.IsNullOrEmpty(user_historyRecords.rows[i].icon))
                     {
                         headPicLabel.Background = avatarPics[0];
                     }
                     else
                     {
-                        int icon = Convert.ToInt32(user_historyRecords.records[i].icon);
+                        int icon = Convert.ToInt32(user_historyRecords.rows[i].icon);
                         if (icon > avatarPics.Count)
                         {
                             headPicLabel.Background = avatarPics[0];
@@ -1831,7 +1828,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                     Label usernameLabel = new Label();
                     usernameLabel.Font = listNameFont;
                     usernameLabel.Color = usernameColor;
-                    usernameLabel.Text = user_historyRecords.records[i].user_display_name;
+                    usernameLabel.Text = user_historyRecords.rows[i].user_display_name;
                     usernameLabel.Alignment = AlignmentType.Center;
                     usernameLabel.Origin = new Vector2(usernameLabel.Font.MeasureString(usernameLabel.Text).X / 2, usernameLabel.Font.MeasureString(usernameLabel.Text).Y / 2);
                     usernameLabel.Position = record.Position + new Vector2(nicknameToLeft + usernameLabel.Origin.X, record.Height / 2);
@@ -1840,7 +1837,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                     Label scoreLabel = new Label();
                     scoreLabel.Font = listScoreFont;
                     scoreLabel.Color = userScoreColor;
-                    scoreLabel.Text = user_historyRecords.records[i].score;
+                    scoreLabel.Text = user_historyRecords.rows[i].score;
                     scoreLabel.Origin = new Vector2(scoreLabel.Font.MeasureString(scoreLabel.Text).X / 2, scoreLabel.Font.MeasureString(scoreLabel.Text).Y / 2);
                     scoreLabel.Position = record.Position + new Vector2(record.Width - scoreToRight - scoreLabel.Origin.X, record.Height / 2);
                     historyRecordsLayer.AddChild(scoreLabel);

@@ -53,6 +53,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
         private string aeurl = defaultAeurl;
         private string success = "Shared Successfully!";
         private string noSocial = "Please select one platform at least.";
+        private string notAuthorized = "Authorization failed.";
         private string stringnullerror = "Description cannot be empty.";
         private string messageLength = string.Format("Description length can not exceed {0}.", MaxWord);
 
@@ -74,6 +75,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
         private MelraRel.Android.GameFramework.UI.Layer messageLayer;
         private bool cancelshare;
         private bool canshare;
+        private Action authorized;
         private List<string> currentList;
 
         private const int MaxWord = 115;
@@ -168,6 +170,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                 shareText = "分享";
                 success = "分享成功！";
                 noSocial = "请至少选择一个分享平台。";
+                notAuthorized = "授权失败。";
                 stringnullerror = "描述文字不能为空!";
                 currentList = chinaList.ToList();
                 sharingText = "正在分享...";
@@ -339,6 +342,12 @@ namespace MelraRel.Android.GameFramework.XNA.UI
 
         public override void Update(TimeSpan elapsedTime, TimeSpan totalTime)
         {
+            Action answer = authorized;
+            if (answer != null)
+            {
+                authorized = null;
+                answer();
+            }
             if (!cancelshare)
             {
                 if (canshare)
@@ -406,29 +415,31 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                 return;
             }
             loadingLayer.Visible = true;
-            string errorMessage = "";
-            GameService.CheckSocialAuthorize(name, (GameServiceResult result) =>
+            // The answer comes on a worker thread; Update applies it on the game thread.
+            GameService.CheckSocialAuthorize(name, (GameServiceResult result) => authorized = () =>
             {
+                string errorMessage = notAuthorized;
                 if (result.Error != null)
                 {
                     errorMessage = result.Error.Message;
                 }
                 else if ("ok".Equals(result.State))
                 {
+                    errorMessage = "";
                     btn.State = true;
                     list.Add(name);
                 }
                 loadingLayer.Visible = false;
-            });
-            if (errorMessage != "")
-            {
-                var builder = new AlertDialog.Builder(Microsoft.Xna.Framework.Game.Activity);
+                if (errorMessage != "")
+                {
+                    var builder = new AlertDialog.Builder(Microsoft.Xna.Framework.Game.Activity);
 
-                builder.SetTitle("Alert");
-                builder.SetMessage(getMessage(name) + " " + errorMessage);
-                builder.SetPositiveButton("OK", OkClicked);
-                builder.Show();
-            }
+                    builder.SetTitle("Alert");
+                    builder.SetMessage(getMessage(name) + " " + errorMessage);
+                    builder.SetPositiveButton("OK", OkClicked);
+                    builder.Show();
+                }
+            });
         }
 
         private void share(bool bl)

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace MelraRel.Android.GameFramework.XNA.AEHighScore.LeaderBoard
 {
     /// <summary>
@@ -12,6 +14,6 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore.LeaderBoard
         /// <summary>
         /// 成绩
         /// </summary>
-        public OlineHighScoreRank[] rows { get; set; }
+        public List<OlineHighScoreRank> rows { get; set; } = new List<OlineHighScoreRank>();
     }
 }
