@@ -54,7 +54,7 @@ namespace Bubble.Tests
             string old = Environment.GetEnvironmentVariable(GameServerUrl.VariableName);
             Environment.SetEnvironmentVariable(GameServerUrl.VariableName, server.Start().ToString());
             var data = new StateManager("PublicShareScreenData");
-            data.Remove("SharedList");
+            data.Set("SharedList", new List<string>());
             data.Save();
             var screen = new PublicShareScreen();
             try
@@ -77,8 +77,6 @@ namespace Bubble.Tests
                 Assert.False(twitter.State);
 
                 Tap(screen, facebook);
-                for (int i = 0; i < 200 && !facebook.State; i++) { fixture.Frames(1); Thread.Sleep(2); }
-                Console.WriteLine($"DBG state={screen.ScreenState} fb={facebook.State} ui={ui.Enabled} dialogs={string.Join("|", AlertDialog.Shown.Select(d => d.Message))} focus={fixture.Game.Screens.FocusScreen.Name} screens={string.Join(",", fixture.Game.Screens.GetScreens().Select(x => x.Name))} nav={screen.NavigatingFrom}/{screen.NavigatingTo}");
                 FramesUntil(() => facebook.State);
 
                 Tap(screen, ui.Children.OfType<InputLabel>().Single());
@@ -98,7 +96,7 @@ namespace Bubble.Tests
                 if (screen.ScreenState != ScreenState.RemovedFromStack)
                     screen.ExitScreen();
                 data = new StateManager("PublicShareScreenData");
-                data.Remove("SharedList");
+                data.Set("SharedList", new List<string>());
                 data.Save();
                 Environment.SetEnvironmentVariable(GameServerUrl.VariableName, old);
                 server.Stop();
