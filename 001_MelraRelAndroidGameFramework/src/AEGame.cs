@@ -127,6 +127,7 @@ namespace MelraRel.Android.GameFramework
 
 		protected override void OnActivated(object sender, EventArgs e)
 		{
+			base.OnActivated(sender, e);
 			if (GameCenterManager.Current != null)
 				GameCenterManager.Current.OnActivated(e);
 			
@@ -139,6 +140,10 @@ namespace MelraRel.Android.GameFramework
 
 		protected override void OnDeactivated(object sender, EventArgs e)
 		{
+			base.OnDeactivated(sender, e);
+			if (GameCenterManager.Current != null)
+				GameCenterManager.Current.OnDeactivated(e);
+
 			if (RecommendGameManager.Current != null)
 				RecommendGameManager.Current.OnDeactivated();
 
@@ -160,6 +165,7 @@ namespace MelraRel.Android.GameFramework
 
 		protected override void Update(GameTime gameTime)
 		{
+			Networking.GameServiceRequest.RunHandBacks();
 			base.Update(gameTime);
 		}
 

@@ -95,10 +95,9 @@ namespace MelraRel.Android.GameFramework
         {
             get
             {
-                if (testMode)
-                    return TEST_URL;
-
-                return PRODUCTION_URL;
+                // GAME_SERVER_URL, when set, replaces the scheme, host and port of the chosen URL.
+                Uri uri = new Uri(testMode ? TEST_URL : PRODUCTION_URL);
+                return GameServerUrl.Get(uri.GetLeftPart(UriPartial.Authority) + "/") + uri.AbsolutePath.TrimStart('/');
             }
         }
         #endregion

@@ -438,7 +438,7 @@ namespace MelraRel.Android.GameFramework
 			// Paths are kept with backslashes to match the flat file names GetFileNames searches.
 			file = file.Replace("/", @"\");
 			var type = value.GetType();
-			if (type == typeof(Stream) || type.BaseType == typeof(Stream))
+			if (typeof(Stream).IsAssignableFrom(type))
 			{
 				using (var stream = new IsolatedStorageFileStream(file, FileMode.Create, FileAccess.Write, isf))
 				{

@@ -1,5 +1,11 @@
+using System.Linq;
 using Android.App;
 using Android.OS;
+using com.android.vending.billing;
+using MelraRel.Android.GameFramework;
+using MelraRel.Android.GameFramework.XNA;
+using MelraRel.Android.GameFramework.XNA.Ad.Helpers;
+using MelraRel.Android.GameFramework.XNA.GameServiceModels;
 using Microsoft.Xna.Framework;
 
 namespace Bubble
@@ -12,7 +18,22 @@ namespace Bubble
     {
         public bool isPaused;
         public bool isInAppHandling;
-        public bool inAppsSupported;
+        IMarketBillingService billingService = new MarketBillingServiceProxy();
+
+        /// <summary>
+        /// Asked of the billing service: CHECK_BILLING_SUPPORTED answered RESULT_OK.
+        /// </summary>
+        public bool inAppsSupported
+        {
+            get { return billingService.SendBillingRequest(BillingRequest("CHECK_BILLING_SUPPORTED")).GetInt("RESPONSE_CODE") == 0; }
+        }
+
+        static Bundle BillingRequest(string type)
+        {
+            Bundle request = new Bundle();
+            request.PutString("BILLING_REQUEST", type);
+            return request;
+        }
         public bool isIsAdShowd;
 
         /// <summary>
@@ -23,7 +44,9 @@ namespace Bubble
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            CreateGame().Run();
+            var game = CreateGame();
+            SetContentView(game);
+            game.Run();
         }
 
         /// <summary>
@@ -52,10 +75,21 @@ namespace Bubble
         }
 
         /// <summary>
-        /// Starts the purchase of the product; reached only when inAppsSupported (store issue).
+        /// Asks the billing service to buy the product. When it is answered paid (RESULT_OK), the
+        /// product's goods are taken from the catalogue and handed to the game as a PurchasedProperty.
         /// </summary>
         public void buyItem(string productId)
         {
+            Bundle request = BillingRequest("REQUEST_PURCHASE");
+            request.PutString("ITEM_ID", productId);
+            if (billingService.SendBillingRequest(request).GetInt("RESPONSE_CODE") != 0)
+                return;
+            GameService.GetItems(103, "en-US", result =>
+            {
+                Item item = (result.State as Item[])?.FirstOrDefault(i => i.Description == productId);
+                if (item != null)
+                    AEGame.Instance.OnPropertyUsed(new PurchasedProperty { Name = item.Name, Des = item.Description, Image = item.Image, GoodsList = item.GoodsList });
+            });
         }
 
         /// <summary>
@@ -63,6 +97,7 @@ namespace Bubble
         /// </summary>
         public static void createInterstitialAd()
         {
+            AdmobHelper.loadIsAd();
         }
     }
 }

@@ -76,6 +76,8 @@ namespace Bubble
                 new GameMode(2, "endless",Bubble.Class.MelraRelConfig.Order, ScoreFormat.Numeric),
             };
             CurrentGameMode = GameModes[(int)Bubble.Class.MelraRelConfig.GameMode.PUZZLE];
+            // The game also saves when it closes, not only when it is sent to the background.
+            Exiting += new EventHandler<ExitingEventArgs>(Current_Closing);
             #region 屏幕设置
             Graphics.IsFullScreen = true;
             changeGraphicsSize(DisplayOrientation.Portrait);
@@ -102,8 +104,7 @@ namespace Bubble
         /// </summary>
         protected override void OnDeactivated(object sender, EventArgs args)
         {
-            // This calls base.OnActivated, not base.OnDeactivated.
-            base.OnActivated(sender, args);
+            base.OnDeactivated(sender, args);
             RecommendGameManager.Current.OnDeactivated();
             variableBank.hasDeactivated = true;
             SetSound();

@@ -19,6 +19,12 @@ namespace Android.App
         public void PerformPause() => OnPause();
         public void PerformResume() => OnResume();
         public virtual void Finish() { IsFinishing = true; }
+
+        /// <summary>Raised by SetContentView with what the activity shows; the host gives it the screen and the finger.</summary>
+        public event Action<Microsoft.Xna.Framework.Game> ContentViewSet;
+
+        // On the phone this hands the system the game's view; here the game itself stands for that view.
+        protected void SetContentView(Microsoft.Xna.Framework.Game game) => ContentViewSet?.Invoke(game);
     }
 
     public class AlertDialog

@@ -1,5 +1,6 @@
 // Stand-in for Android itself: creates the launcher activity and calls its create step as the system
-// would, with the game's servers pointed at the local stand-in.
+// would, with the game's servers pointed at the local stand-in. The activity's view (the game) gets the
+// screen, a 480x800 window standing for the phone's, and the mouse as the finger.
 using System;
 using Bubble;
 using MelraRel.Android.GameFramework;
@@ -11,6 +12,15 @@ static class Program
     {
         if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(GameServerUrl.VariableName)))
             Environment.SetEnvironmentVariable(GameServerUrl.VariableName, new GameServerStandIn().Start().ToString());
-        new BubbleActivity().PerformCreate(null);
+        var activity = new BubbleActivity();
+        activity.ContentViewSet += game =>
+        {
+            // The window is the whole phone screen: a desktop has no 480x800 mode to switch to (and bare Xvfb no
+            // window manager to make a window fullscreen).
+            ((AEGame)game).IsFullScreen = false;
+            game.IsMouseVisible = true;
+            game.Components.Add(new MouseFinger(game));
+        };
+        activity.PerformCreate(null);
     }
 }

@@ -34,6 +34,7 @@ namespace Stubs.Server
             MapText("service/social/share", p => { lock (Shares) Shares.Add(p); return Social("ok"); });
             MapFile("gamecenter/config.xml", Path.Combine(AppContext.BaseDirectory, "Server", "gamecenter-config.xml"));
             new LeaderboardStandIn(this);
+            new RecommendStandIn(this);
         }
 
         public Uri BaseUri { get; private set; }

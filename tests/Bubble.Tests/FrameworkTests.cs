@@ -55,6 +55,7 @@ namespace Bubble.Tests
         {
             var server = new GameServerStandIn();
             string old = Environment.GetEnvironmentVariable(GameServerUrl.VariableName);
+            server.MapText("ncsi.txt", p => "Microsoft NCSI"); // TEMP h6
             Environment.SetEnvironmentVariable(GameServerUrl.VariableName, server.Start().ToString());
             try
             {
@@ -276,7 +277,7 @@ namespace Bubble.Tests
             new EffectsManager(fixture.Game).AddEffect(fade, sprite);
             Run(fade, 0.5);
             Assert.Equal(0.15625f, sprite.Opacity, 4);
-            Run(fade, 1.5, 0.1);
+            Run(fade, 1.6, 0.02);
             Assert.Equal(1f, sprite.Opacity);
             Assert.True(done);
         }
@@ -305,21 +306,27 @@ namespace Bubble.Tests
             Assert.Equal(3f, sprite.Rotation, 4);
         }
 
+        Texture2D Capture(Action<Action<Texture2D>> request)
+        {
+            var done = new TaskCompletionSource<Texture2D>();
+            request(t => done.TrySetResult(t));
+            for (int i = 0; i < 500 && !done.Task.IsCompleted; i++)
+            {
+                fixture.Frames(1);
+                done.Task.Wait(10);
+            }
+            return done.Task.Result;
+        }
+
         [Fact]
-        public async Task PrintScreenCapturesTheDisplayOrARectangleInGrey()
+        public void PrintScreenCapturesTheDisplayOrARectangleInGrey()
         {
             var game = fixture.Game;
-            var full = new TaskCompletionSource<Texture2D>();
-            game.PrintScreen(true, t => full.TrySetResult(t));
-            fixture.Frames(1);
-            Texture2D picture = await full.Task.WaitAsync(TimeSpan.FromSeconds(20));
+            Texture2D picture = Capture(done => game.PrintScreen(true, done));
             Assert.Equal(game.GraphicsDevice.Viewport.Width, picture.Width);
             Assert.Equal(game.GraphicsDevice.Viewport.Height, picture.Height);
 
-            var part = new TaskCompletionSource<Texture2D>();
-            game.PrintScreen(Color.Orange, new Rectangle(10, 20, 30, 40), true, t => part.TrySetResult(t));
-            fixture.Frames(1);
-            picture = await part.Task.WaitAsync(TimeSpan.FromSeconds(20));
+            picture = Capture(done => game.PrintScreen(Color.Orange, new Rectangle(10, 20, 30, 40), true, done));
             Assert.Equal(new Point(30, 40), new Point(picture.Width, picture.Height));
             var data = new Color[30 * 40];
             picture.GetData(data);

@@ -21,6 +21,9 @@ namespace Bubble.Tests
             Environment.SetEnvironmentVariable(GameServerUrl.VariableName, Server.Start().ToString());
             Activity = new BubbleActivity();
             Game = Activity.CreateGame();
+            // The caller's part of GameCenter: BubbleGame leaves it off.
+            Game.GameCenterEnabled = true;
+            Game.GameCenterConfigUrl = Server.BaseUri + "gamecenter/config.xml";
             Game.RunOneFrame();
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -14,6 +15,7 @@ namespace MelraRel.Android.GameFramework.Networking
     public static class GameServiceRequest
     {
         private static readonly HttpClient client = new HttpClient();
+        private static readonly ConcurrentQueue<Action> handBacks = new ConcurrentQueue<Action>();
 
         /// <summary>
         /// When set, a "time" parameter (Unix milliseconds) is added to each request.
@@ -61,6 +63,26 @@ namespace MelraRel.Android.GameFramework.Networking
                 task.ElapsedTime = watch.Elapsed;
                 callback(task);
             });
+        }
+
+        /// <summary>
+        /// Hands the action to the game thread: the game loop runs it at its next update.
+        /// </summary>
+        public static void HandBack(Action action)
+        {
+            handBacks.Enqueue(action);
+        }
+
+        /// <summary>
+        /// Runs the actions handed back so far; called by the game loop once per update.
+        /// </summary>
+        public static void RunHandBacks()
+        {
+            Action action;
+            while (handBacks.TryDequeue(out action))
+            {
+                action();
+            }
         }
     }
 }

@@ -11,7 +11,7 @@ namespace MelraRel.Android.GameFramework.XNA
 {
     /// <summary>
     /// Client of the maker's game service (item catalogue, social sign-in and share). Every call
-    /// goes through GameServiceRequest; callbacks run on a thread-pool thread. The base address is
+    /// goes through GameServiceRequest; callbacks run on the game thread (HandBack). The base address is
     /// GAME_SERVER_URL when set (see GameServerUrl), otherwise the placeholder for the mode.
     /// </summary>
     public static class GameService
@@ -138,7 +138,7 @@ namespace MelraRel.Android.GameFramework.XNA
                 }
                 if (t.Completed != null)
                 {
-                    t.Completed.Invoke(result);
+                    GameServiceRequest.HandBack(() => t.Completed.Invoke(result));
                 }
             });
         }

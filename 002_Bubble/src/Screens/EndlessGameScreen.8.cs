@@ -33,10 +33,8 @@ namespace Bubble.Screens
         /// </summary>
         private void BrethEffects(int index, float delayBreathTime)
         {
-            // The game state is read under the key "GameStaet". The lookup must use that exact
-            // spelling, or this check never matches GameOver and bubbles keep breathing after the
-            // game ends.
-            if (StateManager.Shared.Get<GameState>("GameStaet") == GameState.GameOver)
+            // Once the game is over (key "GameState"), bubbles stop breathing.
+            if (StateManager.Shared.Get<GameState>("GameState") == GameState.GameOver)
             {
                 // Once the game is over, no bubble changes state or direction, and nothing is
                 // added to breathBubbleList.

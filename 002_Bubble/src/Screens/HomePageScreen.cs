@@ -593,12 +593,17 @@ namespace Bubble.Screens
         }
 
         /// <summary>
-        /// Runs once per frame. Bubble floating always runs first. The refresh flag, the settings
+        /// Runs once per frame. Bubble and button floating always run first. The refresh flag, the settings
         /// animation, the mode-button fades and the particle updates come after it, in that order.
         /// </summary>
         public override void Update(TimeSpan elapsedTime, TimeSpan totalTime)
         {
             PlayPaoPaoEffect(elapsedTime);
+            PlayButtonFloatEffect(ShopButton, 0);
+            PlayButtonFloatEffect(btn_help, 1);
+            PlayButtonFloatEffect(btn_setting, 2);
+            PlayButtonFloatEffect(btn_puzzle, 4);
+            PlayButtonFloatEffect(btn_endless, 5);
 
             if ((Context as BubbleGame).variableBank.refreshPage && ScreenState == ScreenState.Active)
             {

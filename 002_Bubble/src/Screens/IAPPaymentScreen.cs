@@ -67,6 +67,7 @@ namespace Bubble.Screens
             this.Orientation = DisplayOrientation.LandscapeLeft;
             // Scrolling is handled through the gestures in HandleInput.
             this.MovedDetectionDisabled = true;
+            this.EnabledGestures = GestureType.VerticalDrag | GestureType.Flick;
         }
 
         public override void Initialize()
@@ -215,17 +216,17 @@ namespace Bubble.Screens
 
                 foreach (var gesture in input.Gestures)
                 {
-                    if (gesture.GestureType == GestureType.PinchComplete)
+                    if (gesture.GestureType == GestureType.VerticalDrag)
                     {
                         deltaY += gesture.Delta.Y;
                     }
-                    if (gesture.GestureType == GestureType.Hold)
+                    if (gesture.GestureType == GestureType.Flick)
                     {
                         productListLayer.Position += new Vector2(0, deltaY);
                         LimitScrollBoundary();
                         deltaY = 0f;
 
-                        // A hold applies the pending drag, then keeps 5% of its delta as momentum
+                        // A flick applies the pending drag, then keeps 5% of its velocity as momentum
                         // that Update decays; the remaining gestures in the batch are ignored.
                         deltaY = gesture.Delta.Y * 0.05f;
 
