@@ -245,7 +245,7 @@ namespace MelraRel.Android.GameFramework
 					var toDelete = indexer.Where(p => p.Value == -1).Select(p => p.Key).ToArray();
 					foreach (var key in toDelete)
 					{
-						var current = Path.Combine(Path.Combine(Path.Combine(ROOT_DIRECTORY, Version), secondaryDirectory), key);
+						var current = Path.Combine(Path.Combine(Path.Combine(ROOT_DIRECTORY, Version), secondaryDirectory), key).Replace("/", @"\");
 						try
 						{
 							if (isf.FileExists(current))
@@ -256,7 +256,7 @@ namespace MelraRel.Android.GameFramework
 							// key back as -100.
 							for (int i = 0; i < PreviousVersion.Length; i++)
 							{
-								var previous = Path.Combine(Path.Combine(Path.Combine(ROOT_DIRECTORY, PreviousVersion[i]), secondaryDirectory), key);
+								var previous = Path.Combine(Path.Combine(Path.Combine(ROOT_DIRECTORY, PreviousVersion[i]), secondaryDirectory), key).Replace("/", @"\");
 								if (isf.FileExists(previous))
 								{
 									isf.DeleteFile(previous);
@@ -408,7 +408,7 @@ namespace MelraRel.Android.GameFramework
 								var fileNames = GetFileNames(Path.Combine(Path.Combine(Path.Combine(ROOT_DIRECTORY, PreviousVersion[i]), secondaryDirectory), "*"));
 								foreach (var file in fileNames)
 								{
-									isf.DeleteFile(Path.Combine(Path.Combine(Path.Combine(ROOT_DIRECTORY, PreviousVersion[i]), secondaryDirectory), file));
+									isf.DeleteFile(Path.Combine(Path.Combine(Path.Combine(ROOT_DIRECTORY, PreviousVersion[i]), secondaryDirectory), file).Replace("/", @"\"));
 								}
 								isf.DeleteDirectory(Path.Combine(Path.Combine(ROOT_DIRECTORY, PreviousVersion[i]), secondaryDirectory));
 							}

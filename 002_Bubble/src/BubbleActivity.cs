@@ -18,6 +18,11 @@ namespace Bubble
     {
         public bool isPaused;
         public bool isInAppHandling;
+        public bool isIsAdShowd;
+
+        /// <summary>
+        /// The billing service as bound through its interface (billing v1 request and reply Bundles).
+        /// </summary>
         IMarketBillingService billingService = new MarketBillingServiceProxy();
 
         /// <summary>
@@ -34,7 +39,6 @@ namespace Bubble
             request.PutString("BILLING_REQUEST", type);
             return request;
         }
-        public bool isIsAdShowd;
 
         /// <summary>
         /// Whether the cover is over the game (showBg) or taken away (hideBg).

@@ -159,12 +159,16 @@ def levels():
         palette = 'YRBGPODXZ'[si:] + 'YRBGPODXZ'[:si]
         for lv in range(1, 81):
             colours, rows = palette[:3 + (lv - 1) // 16], 3 + (lv - 1) // 12
+            extra = 'IWCE'[:max(0, lv - 2)]  # coin from level 3, wood 4, air 5, electric 6 (the Farm tutorials' order)
             out += ['  <Item>', f'    <Level>{lv}</Level>']
             for r in range(14):
                 cells, last = '', ''
                 for run in (rnd.choice([(5, 5), (3, 3, 4), (3, 4, 3), (4, 3, 3)]) if r < rows else ()):
                     last = rnd.choice([c for c in colours if c != last])
                     cells += last * run
+                if 0 < r < rows and extra:  # one special per row below the top, the newest kind in row 2
+                    i = rnd.randrange(10)
+                    cells = cells[:i] + (extra[-1] if r == 1 else rnd.choice(extra)) + cells[i + 1:]
                 out.append(f'    <Row{r + 1}>{cells}</Row{r + 1}>' if cells else f'    <Row{r + 1} />')
             out.append('  </Item>')
         write(f'{C}Sence{scene}LevelData.xml', '\n'.join(out + ['</BulletEffectList>', '']))

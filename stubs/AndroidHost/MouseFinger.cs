@@ -3,9 +3,9 @@
 // The mouse is read from SDL's event-fed window state (SDL_GetMouseState, which MonoGame loads but does not
 // use): Mouse.GetState asks the global pointer state, whose position can stay put while a button is held.
 using System;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input.Touch;
-using System.Reflection;
 
 sealed class MouseFinger : GameComponent
 {
@@ -26,9 +26,8 @@ sealed class MouseFinger : GameComponent
             TouchPanel.DisplayHeight = pp.BackBufferHeight;
         }
         var xy = new object[] { 0, 0 };
-        var pressed = Game.IsActive && (Convert.ToInt32(mouseState.DynamicInvoke(xy)) & 1) != 0;
+        var pressed = (Convert.ToInt32(mouseState.DynamicInvoke(xy)) & 1) != 0;
         var position = new Vector2((int)xy[0], (int)xy[1]);
-        if (position != last) Console.WriteLine($"{gameTime.TotalGameTime} {position} {pressed}");
         if (pressed != down)
             Touch(pressed ? TouchLocationState.Pressed : TouchLocationState.Released, position);
         else if (down && position != last)
@@ -37,5 +36,5 @@ sealed class MouseFinger : GameComponent
         last = position;
     }
 
-    static void Touch(TouchLocationState state, Vector2 position) { Console.WriteLine($"{state} {position} g={TouchPanel.EnabledGestures}"); addEvent.Invoke(null, new object[] { 0, state, position }); }
+    static void Touch(TouchLocationState state, Vector2 position) => addEvent.Invoke(null, new object[] { 0, state, position });
 }

@@ -48,25 +48,30 @@ namespace Bubble.Tests
             Assert.DoesNotContain("slow reply", errors);
             Assert.Equal(3, Logger.ReadLast().Split('\n', StringSplitOptions.RemoveEmptyEntries).Length);
             Logger.Clear();
+            Logger.Debug = false;
         }
 
         [Fact]
-        public async Task NetworkProbeAsksTheServerStandInAndCachesItsAnswer()
+        public void NetworkProbeAsksTheServerStandInAndCachesItsAnswer()
         {
             var server = new GameServerStandIn();
+            int asked = 0;
+            var serve = server.Routes["ncsi.txt"];
+            server.Routes["ncsi.txt"] = p => { Interlocked.Increment(ref asked); return serve(p); };
             string old = Environment.GetEnvironmentVariable(GameServerUrl.VariableName);
-            server.MapText("ncsi.txt", p => "Microsoft NCSI"); // TEMP h6
             Environment.SetEnvironmentVariable(GameServerUrl.VariableName, server.Start().ToString());
             try
             {
+                // Started off the test thread, so the reply does not wait on the test's context.
                 var probe = new TaskCompletionSource<AENetworkStatus>();
-                AENetworkTesting.NetworkStatusAsync(s => probe.TrySetResult(s));
-                Assert.Equal(AENetworkStatus.Available, await probe.Task.WaitAsync(TimeSpan.FromSeconds(20)));
+                Task.Run(() => AENetworkTesting.NetworkStatusAsync(s => probe.TrySetResult(s))).Wait();
+                Assert.True(probe.Task.Wait(TimeSpan.FromSeconds(20)));
+                Assert.Equal(AENetworkStatus.Available, probe.Task.Result);
 
-                server.Stop();
                 AENetworkStatus? cached = null;
                 AENetworkTesting.NetworkStatusAsync(s => cached = s);
                 Assert.Equal(AENetworkStatus.Available, cached);
+                Assert.Equal(1, asked);
             }
             finally
             {
@@ -363,6 +368,7 @@ namespace Bubble.Tests
             Assert.False(Lit(first, 100, 60));
             Assert.False(Lit(second, 0, 0));
             Assert.True(Lit(second, 100, 60));
+            debugger.Write("");
         }
     }
 }

@@ -23,5 +23,18 @@ namespace Bubble.Tests
             next.Clear();
             next.Save();
         }
+
+        [Fact]
+        public void KeyRemovedAndSavedIsGoneForNewStateManager()
+        {
+            string root = "test_" + Guid.NewGuid().ToString("N");
+            var first = new StateManager(root);
+            first.Set("TipsIndex", 4);
+            first.Save();
+            first.Remove("TipsIndex");
+            first.Save();
+
+            Assert.False(new StateManager(root).Contains("TipsIndex"));
+        }
     }
 }

@@ -47,11 +47,6 @@ namespace Bubble.Tests
             FramesUntil(() => fixture.Game.Screens.FocusScreen is HomePageScreen && fixture.Game.Screens.FocusScreen.IsActive);
             var home = (HomePageScreen)fixture.Game.Screens.FocusScreen;
             Tap(home, Field<Button>(home, "ShopButton"));
-            for (int i = 0; i < 300; i += 20) {
-            fixture.Frames(20);
-            var f = fixture.Game.Screens.FocusScreen;
-            Console.WriteLine("DEBUG " + i + f.GetType().Name + " " + f.ScreenState + " " + (f is IAPPaymentScreen ss ? BuyButtons(ss).Length + " " + Field<Layer>(ss, "productListLayer").Children.Count() : "") + " dialogs:" + string.Join("|", AlertDialog.Shown.Select(d => d.Message)));
-            }
             FramesUntil(() => fixture.Game.Screens.FocusScreen is IAPPaymentScreen s && s.IsActive && BuyButtons(s).Length > 0);
             return (IAPPaymentScreen)fixture.Game.Screens.FocusScreen;
         }
@@ -163,6 +158,33 @@ namespace Bubble.Tests
                 FramesUntil(() => list.Position.Y == 90);
             }
             finally { Close(store); }
+        }
+
+        [Fact]
+        public void GameOverGoesOnWithoutAnAdWhenNoneIsReady()
+        {
+            FramesUntil(() => fixture.Game.Screens.FocusScreen is HomePageScreen && fixture.Game.Screens.FocusScreen.IsActive);
+            bool result = StateManager.Shared.Get<bool>("GameOverResult");
+            int model = StateManager.Shared.Get<int>("GameModel");
+            var over = new GameOverScreen(false, 2);
+            try
+            {
+                fixture.Game.Navigate(over);
+                FramesUntil(() => over.IsActive);
+                Assert.True(Field<int>(over, "waitTime") > 0);
+                FramesUntil(() => Field<int>(over, "waitTime") == 0);
+                Assert.False(fixture.Activity.isIsAdShowd);
+                Tap(over, Field<Button>(over, "Button_Menu"));
+                FramesUntil(() => fixture.Game.Screens.FocusScreen is HomePageScreen && fixture.Game.Screens.FocusScreen.IsActive);
+            }
+            finally
+            {
+                StateManager.Shared.Set("GameOverResult", result);
+                StateManager.Shared.Set("GameModel", model);
+                StateManager.Shared.Save();
+                if (!(fixture.Game.Screens.FocusScreen is HomePageScreen))
+                    fixture.Game.Navigate(new HomePageScreen());
+            }
         }
     }
 }

@@ -84,6 +84,8 @@ namespace Bubble.Screens
                 {
                     fire = true;
                 }
+                shootNum++;
+                this.UpDifficult();
             }
 
         }

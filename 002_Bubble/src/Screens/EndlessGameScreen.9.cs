@@ -508,9 +508,8 @@ namespace Bubble.Screens
                     // half opacity.
                     if (VisibleBack(true))
                     {
-                        // indexBackground++ runs twice here: with 0 it becomes 2 (the left operand
-                        // reads 0 and stores 1, then the middle operand reads 1 and stores 2), so
-                        // each change advances by two. Once the compare sees 5 or more the value
+                        // The assignment keeps the middle operand's old value, so each change
+                        // advances by one (0 to 1, ... 4 to 5); once the compare sees 5 the value
                         // wraps to 0.
                         indexBackground = indexBackground++ < 5 ? indexBackground++ : 0;
                         this.changeTexture = true;

@@ -713,9 +713,7 @@ namespace Bubble.Screens
                 //隱藏現在掉落的泡泡
                 for (int k = FallList.Count - 1; k >= 0; k--)
                 {
-                    // Money bubbles are never removed here, even after they turn invisible. A
-                    // Money bubble left in FallList keeps FallList.Count above 0.
-                    if (FallList[k].state == BubbleState.Fall && !FallList[k].Visible && FallList[k].kind != BubbleKind.Money)
+                    if (FallList[k].state == BubbleState.Fall && !FallList[k].Visible)
                     {
                         AudioManager.Current.PlaySoundEffect("BubbleFall_Sound");
                         for (int ScoreSprite = 0; ScoreSprite < scoreSprite.Length; ScoreSprite++)

@@ -18,9 +18,8 @@ namespace Bubble.Screens
         /// </summary>
         private void BrethEffects(int index, float delayBreathTime)
         {
-            // Once the game is over no wobble starts at all, not even on the landed bubble. The
-            // key is read as spelled here and has to match the key the state is stored under.
-            if (StateManager.Shared.Get<GameState>("GameStaet") == GameState.GameOver)
+            // Once the game is over no wobble starts at all, not even on the landed bubble.
+            if (StateManager.Shared.Get<GameState>("GameState") == GameState.GameOver)
             {
                 return;
             }

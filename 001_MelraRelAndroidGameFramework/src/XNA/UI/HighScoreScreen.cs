@@ -761,7 +761,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
 
             submitBtn = new Button()
             {
-                Background = new Color(105f, 195f, 0f, 255f).ToTexture2D((Context as AEGame).GraphicsDevice, 100, 30),
+                Background = new Color(105, 195, 0, 255).ToTexture2D((Context as AEGame).GraphicsDevice, 100, 30),
                 BackgroundOn = new Color(125, 232, 0, 255).ToTexture2D((Context as AEGame).GraphicsDevice, 100, 30),
                 Color = Color.White,
                 Position = new Vector2(85, 662),
