@@ -3,7 +3,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.Input;
 using MelraRel.Android.GameFramework.Sprite;
@@ -54,29 +53,27 @@ namespace Bubble.Tests
         [Fact]
         public void NetworkProbeAsksTheServerStandInAndCachesItsAnswer()
         {
-            var server = new GameServerStandIn();
+            new NcsiStandIn(fixture.Server); // TEMP h6
+            var routes = fixture.Server.Routes;
+            var serve = routes["ncsi.txt"];
             int asked = 0;
-            var serve = server.Routes["ncsi.txt"];
-            server.Routes["ncsi.txt"] = p => { Interlocked.Increment(ref asked); return serve(p); };
-            string old = Environment.GetEnvironmentVariable(GameServerUrl.VariableName);
-            Environment.SetEnvironmentVariable(GameServerUrl.VariableName, server.Start().ToString());
+            routes["ncsi.txt"] = p => { Interlocked.Increment(ref asked); return serve(p); };
             try
             {
                 // Started off the test thread, so the reply does not wait on the test's context.
-                var probe = new TaskCompletionSource<AENetworkStatus>();
-                Task.Run(() => AENetworkTesting.NetworkStatusAsync(s => probe.TrySetResult(s))).Wait();
-                Assert.True(probe.Task.Wait(TimeSpan.FromSeconds(20)));
-                Assert.Equal(AENetworkStatus.Available, probe.Task.Result);
+                AENetworkStatus? probed = null, cached = null;
+                using var answered = new ManualResetEventSlim();
+                ThreadPool.QueueUserWorkItem(_ => AENetworkTesting.NetworkStatusAsync(s => { probed = s; answered.Set(); }));
+                Assert.True(answered.Wait(TimeSpan.FromSeconds(20)));
+                Assert.Equal(AENetworkStatus.Available, probed);
 
-                AENetworkStatus? cached = null;
                 AENetworkTesting.NetworkStatusAsync(s => cached = s);
                 Assert.Equal(AENetworkStatus.Available, cached);
                 Assert.Equal(1, asked);
             }
             finally
             {
-                Environment.SetEnvironmentVariable(GameServerUrl.VariableName, old);
-                server.Stop();
+                routes["ncsi.txt"] = serve;
             }
         }
 
@@ -313,14 +310,15 @@ namespace Bubble.Tests
 
         Texture2D Capture(Action<Action<Texture2D>> request)
         {
-            var done = new TaskCompletionSource<Texture2D>();
-            request(t => done.TrySetResult(t));
-            for (int i = 0; i < 500 && !done.Task.IsCompleted; i++)
+            Texture2D picture = null;
+            using var done = new ManualResetEventSlim();
+            request(t => { picture = t; done.Set(); });
+            for (int i = 0; i < 500 && !done.IsSet; i++)
             {
                 fixture.Frames(1);
-                done.Task.Wait(10);
+                done.Wait(10);
             }
-            return done.Task.Result;
+            return picture;
         }
 
         [Fact]

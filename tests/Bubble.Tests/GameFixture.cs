@@ -15,6 +15,7 @@ namespace Bubble.Tests
         public GameServerStandIn Server { get; } = new GameServerStandIn();
         public BubbleActivity Activity { get; }
         public BubbleGame Game { get; }
+        readonly int gameThread = Environment.CurrentManagedThreadId;
 
         public GameFixture()
         {
@@ -27,10 +28,32 @@ namespace Bubble.Tests
             Game.RunOneFrame();
         }
 
+        // MonoGame's own loop also runs the graphics work queued from other threads after each tick.
+        static readonly Action runQueuedWork = (Action)Delegate.CreateDelegate(typeof(Action),
+            typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Threading")
+                .GetMethod("Run", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic));
+
         /// <summary>Runs n frames of the game loop.</summary>
         public void Frames(int n)
         {
-            for (int i = 0; i < n; i++) Game.Tick();
+            if (Environment.CurrentManagedThreadId != gameThread)
+                throw new InvalidOperationException("The game runs on the thread that created it: keep tests synchronous (no await).");
+            for (int i = 0; i < n; i++)
+            {
+                Game.Tick();
+                runQueuedWork();
+            }
+        }
+
+        /// <summary>Runs frames until done() holds, for about ten seconds at most.</summary>
+        public bool WaitFor(Func<bool> done, int frames = 1000)
+        {
+            for (int i = 0; i < frames && !done(); i++)
+            {
+                Frames(1);
+                System.Threading.Thread.Sleep(10);
+            }
+            return done();
         }
 
         public void Dispose()

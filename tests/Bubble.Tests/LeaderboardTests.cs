@@ -1,43 +1,29 @@
 using System;
 using System.Linq;
-using System.Threading.Tasks;
 using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.UI.Control;
 using MelraRel.Android.GameFramework.XNA;
 using MelraRel.Android.GameFramework.XNA.AEHighScore;
 using MelraRel.Android.GameFramework.XNA.AEHighScore.LeaderBoard;
 using MelraRel.Android.GameFramework.XNA.UI;
-using Stubs.Server;
 using Xunit;
 
 namespace Bubble.Tests
 {
     [Collection("game")]
-    public class LeaderboardTests : IDisposable
+    public class LeaderboardTests
     {
         readonly GameFixture fixture;
-        readonly GameServerStandIn server = new GameServerStandIn();
-        readonly string oldUrl = Environment.GetEnvironmentVariable(GameServerUrl.VariableName);
 
-        public LeaderboardTests(GameFixture fixture)
-        {
-            this.fixture = fixture;
-            Environment.SetEnvironmentVariable(GameServerUrl.VariableName, server.Start().ToString());
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable(GameServerUrl.VariableName, oldUrl);
-            server.Stop();
-        }
+        public LeaderboardTests(GameFixture fixture) { this.fixture = fixture; }
 
         static Leaderboard NewLeaderboard() => (Leaderboard)Activator.CreateInstance(typeof(Leaderboard), true);
 
-        static async Task<GameServiceResult> Call(Action<Action<GameServiceResult>> start)
+        GameServiceResult Call(Action<Action<GameServiceResult>> start)
         {
-            var done = new TaskCompletionSource<GameServiceResult>();
-            start(r => done.TrySetResult(r));
-            GameServiceResult result = await done.Task.WaitAsync(TimeSpan.FromSeconds(20));
+            GameServiceResult result = null;
+            start(r => result = r);
+            Assert.True(fixture.WaitFor(() => result != null), "no answer");
             Assert.Null(result.Error);
             return result;
         }
@@ -60,41 +46,41 @@ namespace Bubble.Tests
             Assert.Equal(expected[0], NewLeaderboard().GetHighest(mode).Score);
             Assert.Equal("p33", NewLeaderboard().GetLatestNickname(mode));
             Leaderboard.Current.Clear(mode);
-            Assert.Empty(Leaderboard.Current.GetList(mode));
+            Assert.Empty(NewLeaderboard().GetList(mode));
         }
 
         [Fact]
-        public async Task ASubmittedScoreComesBackInTheListsAndTheOwnRank()
+        public void ASubmittedScoreComesBackInTheListsAndTheOwnRank()
         {
             Leaderboard board = Leaderboard.Current;
-            await Call(c => board.Initialize(c));
+            Call(c => board.Initialize(c));
             Assert.True(board.OnlineLeaderboardIsEnable);
             long me = board.GetUserInfo().id;
-            var other = (HighScoreUser)(await Call(c => Leaderboard.Login(UserType.Guest, "h7-other-device", 0, c))).State;
+            var other = (HighScoreUser)(Call(c => Leaderboard.Login(UserType.Guest, "h7-other-device", 0, c))).State;
             Assert.NotEqual(me, other.id);
 
-            await Call(c => Leaderboard.SubmitScore(other.id, "h7online", 900, OlineHighScoreScoreType.Int, c));
-            await Call(c => board.SubmitScore("h7online", 1200, c));
-            await Call(c => board.SubmitScore("h7online", 700, c));
-            await Call(c => board.UserInforUpdate("3", c));
+            Call(c => Leaderboard.SubmitScore(other.id, "h7online", 900, OlineHighScoreScoreType.Int, c));
+            Call(c => board.SubmitScore("h7online", 1200, c));
+            Call(c => board.SubmitScore("h7online", 700, c));
+            Call(c => board.UserInforUpdate("3", c));
 
             foreach (Action<Action<GameServiceResult>> list in new Action<Action<GameServiceResult>>[] {
                 c => board.Get24h_Score("h7online", 1, 10, c), c => board.GetWeekly_Score("h7online", 1, 10, c), c => board.GetAll_Score("h7online", 1, 10, c) })
             {
-                var rows = ((UserRecords)(await Call(list)).State).rows;
+                var rows = ((UserRecords)(Call(list)).State).rows;
                 Assert.Equal(new[] { (1, me, "1200", "3"), (2, other.id, "900", (string)null) }, rows.Select(r => (r.seq, r.userid, r.score, r.icon)));
                 Assert.Equal(board.GetUserInfo().displayName, rows[0].user_display_name);
             }
-            Assert.Equal(new[] { other.id }, ((UserRecords)(await Call(c => board.Get24h_Score("h7online", 2, 11, c))).State).rows.Select(r => r.userid));
-            Assert.Equal(new[] { me }, ((UserRecords)(await Call(c => board.GetMyScoreAllRanking("h7online", 1, c))).State).rows.Select(r => r.userid));
+            Assert.Equal(new[] { other.id }, ((UserRecords)(Call(c => board.Get24h_Score("h7online", 2, 11, c))).State).rows.Select(r => r.userid));
+            Assert.Equal(new[] { me }, ((UserRecords)(Call(c => board.GetMyScoreAllRanking("h7online", 1, c))).State).rows.Select(r => r.userid));
 
             foreach (var scope in new[] { OlineHighScoreScoreTimeScope.Day, OlineHighScoreScoreTimeScope.Week, OlineHighScoreScoreTimeScope.All })
             {
-                var rank = (UserRank)(await Call(c => board.GetMyScore("h7online", scope, c))).State;
+                var rank = (UserRank)(Call(c => board.GetMyScore("h7online", scope, c))).State;
                 Assert.Equal(("h7online", "1200"), (rank.modeName, rank.number.score));
             }
-            Assert.Null(((UserRank)(await Call(c => board.GetMyScore("h7nothing", OlineHighScoreScoreTimeScope.All, c))).State).number);
-            Assert.Equal("127.0.0.1", ((UserLocation)(await Call(c => Leaderboard.GetUserLocation(c))).State).Ip);
+            Assert.Null(((UserRank)(Call(c => board.GetMyScore("h7nothing", OlineHighScoreScoreTimeScope.All, c))).State).number);
+            Assert.Equal("127.0.0.1", ((UserLocation)(Call(c => Leaderboard.GetUserLocation(c))).State).Ip);
         }
 
         [Fact]
