@@ -3,6 +3,7 @@
 //   service/items             gameId, culture                    -> the catalogue in Server/items.json (Item[] JSON)
 //   service/social/authorize  platform, gameId, appId, culture   -> {"result":"ok"} after Authorize(platform), else {"result":"no"}
 //   service/social/share      platform, message, image (base64 PNG), ... -> {"result":"ok"}; kept in Shares
+//   ncsi.txt                  -> "Microsoft NCSI" (the connectivity probe of AENetworkTesting)
 //   gamecenter/config.xml     -> the GameCenter ServerConfig (the in-process SmartFox stand-in's lobby)
 // Other paths answer 404. More routes (leaderboard, recommend list, config files) are added with MapText/MapFile.
 using System;
@@ -34,6 +35,7 @@ namespace Stubs.Server
             MapText("service/social/share", p => { lock (Shares) Shares.Add(p); return Social("ok"); });
             MapFile("gamecenter/config.xml", Path.Combine(AppContext.BaseDirectory, "Server", "gamecenter-config.xml"));
             new LeaderboardStandIn(this);
+            MapText("ncsi.txt", p => "Microsoft NCSI");
             new RecommendStandIn(this);
         }
 

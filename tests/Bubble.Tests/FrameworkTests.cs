@@ -53,7 +53,6 @@ namespace Bubble.Tests
         [Fact]
         public void NetworkProbeAsksTheServerStandInAndCachesItsAnswer()
         {
-            new NcsiStandIn(fixture.Server); // TEMP h6
             var routes = fixture.Server.Routes;
             var serve = routes["ncsi.txt"];
             int asked = 0;
