@@ -167,8 +167,10 @@ def levels():
                     last = rnd.choice([c for c in colours if c != last])
                     cells += last * run
                 if 0 < r < rows and extra:  # one special per row below the top, the newest kind in row 2
-                    i = rnd.randrange(10)
+                    i = rnd.randrange(9)
                     cells = cells[:i] + (extra[-1] if r == 1 else rnd.choice(extra)) + cells[i + 1:]
+                if cells and r % 2:  # odd rows sit half a cell right and hold 9 bubbles; '-' leaves the 10th empty
+                    cells = cells[:9] + '-'
                 out.append(f'    <Row{r + 1}>{cells}</Row{r + 1}>' if cells else f'    <Row{r + 1} />')
             out.append('  </Item>')
         write(f'{C}Sence{scene}LevelData.xml', '\n'.join(out + ['</BulletEffectList>', '']))
