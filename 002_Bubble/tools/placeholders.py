@@ -159,7 +159,7 @@ def levels():
         palette = 'YRBGPODXZ'[si:] + 'YRBGPODXZ'[:si]
         for lv in range(1, 81):
             colours, rows = palette[:3 + (lv - 1) // 16], 3 + (lv - 1) // 12
-            extra = 'IWCE'[:max(0, lv - 2)]  # coin from level 3, wood 4, air 5, electric 6 (the Farm tutorials' order)
+            extra = 'IWCE'[:max(0, lv - 2)]  # coin from level 3, wood 4, air 5 (as the Farm lessons show them), electric 6
             out += ['  <Item>', f'    <Level>{lv}</Level>']
             for r in range(14):
                 cells, last = '', ''

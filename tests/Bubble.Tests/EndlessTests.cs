@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Bubble.Screens;
@@ -105,12 +106,14 @@ namespace Bubble.Tests
                 var eg = StartEndless();
                 var grid = F<EndBubbleSprite[][]>(eg, "ExsitBubble");
                 var layer = F<Layer>(eg, "BubbleLayer");
+                // The player clears every visible row (and what hung from it drops): new rows come in
+                // above and push the old ones down.
+                var drop = grid.Skip(10).SelectMany(r => r).Where(b => b != null).ToList();
+                foreach (var b in drop) grid[b.newGridX][b.gridY] = null;
+                drop.AddRange((List<EndBubbleSprite>)typeof(EndlessGameScreen).GetMethod("CheckFallBobble", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(eg, null));
+                foreach (var b in drop) { layer.RemoveChild(b); grid[b.newGridX][b.gridY] = null; }
                 int col = Enumerable.Range(0, 10).First(j => grid[0][j] != null);
                 EndBubbleSprite top = grid[0][col];
-                // The player clears every visible row: new rows come in above and push the old ones down.
-                for (int i = 10; i < grid.Length; i++)
-                    for (int j = 0; j < grid[i].Length; j++)
-                        if (grid[i][j] != null) { layer.RemoveChild(grid[i][j]); grid[i][j] = null; }
                 float y0 = layer.Position.Y;
                 int score0 = SM.Get<int>("Score");
                 fixture.Frames(1);
