@@ -20,6 +20,9 @@ static class Program
             ((AEGame)game).IsFullScreen = false;
             game.IsMouseVisible = true;
             game.Components.Add(new MouseFinger(game));
+            // Android pauses the activity when the app leaves the screen and resumes it when it comes back.
+            game.Deactivated += (s, e) => activity.PerformPause();
+            game.Activated += (s, e) => activity.PerformResume();
         };
         activity.PerformCreate(null);
     }
