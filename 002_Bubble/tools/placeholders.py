@@ -61,7 +61,7 @@ SOUNDS = ('allpass bombo bubble_combo bubble_dis bubble_fall bubble_no_dis bubbl
 SONGS = ['background', 'background1']
 # Embedded textures: name[=WxH], 64x64 where nothing says.
 HS = ('hs_bg_main=480x800 hs_avatarBtn_default hs_avatarBtn1 hs_bg1=460x60 hs_bg2=460x60 hs_btn_close hs_btn_home hs_btn_mode hs_ico_rank '
-      'hs_ico_score hs_menu=120x50 hs_menu_on=120x50 hs_no1 hs_no2 hs_no3 hs_top=480x80 hs_loading hs_bg_avatar_pop=440x400 '
+      'hs_ico_score hs_menu=83x50 hs_menu_on=83x50 hs_no1 hs_no2 hs_no3 hs_top=480x80 hs_loading hs_bg_avatar_pop=440x400 '
       'hs_avatarDefault').split() \
      + ['hs_avatar%d' % i for i in range(1, 11)]
 FONTS = ('default_font debug_font fps_font hs_titleFont HS_RecommendTitleFont hs_titleContentFont hs_titleScoreFont '
