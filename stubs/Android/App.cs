@@ -8,8 +8,6 @@ namespace Android.App
 {
     public class Activity : Context
     {
-        public bool IsFinishing { get; private set; }
-
         protected virtual void OnCreate(Android.OS.Bundle savedInstanceState) { }
         protected virtual void OnPause() { }
         protected virtual void OnResume() { }
@@ -18,7 +16,6 @@ namespace Android.App
         public void PerformCreate(Android.OS.Bundle savedInstanceState) => OnCreate(savedInstanceState);
         public void PerformPause() => OnPause();
         public void PerformResume() => OnResume();
-        public virtual void Finish() { IsFinishing = true; }
 
         /// <summary>Raised by SetContentView with what the activity shows; the host gives it the screen and the finger.</summary>
         public event Action<Microsoft.Xna.Framework.Game> ContentViewSet;
@@ -34,11 +31,6 @@ namespace Android.App
 
         public string Title { get; private set; }
         public string Message { get; private set; }
-        public string PositiveButtonText { get; private set; }
-        EventHandler<DialogClickEventArgs> positive;
-
-        /// <summary>What a tap on the positive button does.</summary>
-        public void ClickPositive() => positive?.Invoke(this, new DialogClickEventArgs());
 
         public class Builder
         {
@@ -46,10 +38,7 @@ namespace Android.App
             public Builder(Context context) { }
             public Builder SetTitle(string title) { dialog.Title = title; return this; }
             public Builder SetMessage(string message) { dialog.Message = message; return this; }
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler)
-            {
-                dialog.PositiveButtonText = text; dialog.positive = handler; return this;
-            }
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
             public AlertDialog Show()
             {
                 lock (Shown) Shown.Add(dialog);

@@ -78,9 +78,8 @@ namespace Android.Content.PM
 
         public PackageInfo GetPackageInfo(string packageName, int flags)
         {
-            if (packageName == OwnPackageName) return new PackageInfo { PackageName = packageName, VersionName = OwnVersionName };
-            foreach (var p in InstalledPackages) if (p.PackageName == packageName) return p;
-            throw new InvalidOperationException("NameNotFoundException: " + packageName);
+            if (packageName != OwnPackageName) throw new InvalidOperationException("NameNotFoundException: " + packageName);
+            return new PackageInfo { PackageName = packageName, VersionName = OwnVersionName };
         }
 
         public IList<PackageInfo> GetInstalledPackages(int flags)

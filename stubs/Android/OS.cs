@@ -24,7 +24,6 @@ namespace Android.OS
         public string GetString(string key) => values.TryGetValue(key, out var v) ? v as string : null;
         public void PutInt(string key, int value) => values[key] = value;
         public int GetInt(string key) => values.TryGetValue(key, out var v) && v is int i ? i : 0;
-        public bool ContainsKey(string key) => values.ContainsKey(key);
     }
 
     public interface IInterface { }

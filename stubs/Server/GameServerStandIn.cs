@@ -1,7 +1,7 @@
 // Stand-in for the game maker's HTTP server: a small HttpListener on 127.0.0.1 (point GAME_SERVER_URL at
 // the address Start returns). Parameters come as a form body or a query string. Routes:
 //   service/items             gameId, culture                    -> the catalogue in Server/items.json (Item[] JSON)
-//   service/social/authorize  platform, gameId, appId, culture   -> {"result":"ok"} after Authorize(platform), else {"result":"no"}
+//   service/social/authorize  platform, gameId, appId, culture   -> {"result":"ok"} after Authorize(platform), else the error {"errcode":"401","msg":"not authorized"}
 //   service/social/share      platform, message, image (base64 PNG), ... -> {"result":"ok"}; kept in Shares
 //   ncsi.txt                  -> "Microsoft NCSI" (the connectivity probe of AENetworkTesting)
 //   gamecenter/config.xml     -> the GameCenter ServerConfig (the in-process SmartFox stand-in's lobby)
@@ -31,7 +31,7 @@ namespace Stubs.Server
         public GameServerStandIn()
         {
             MapFile("service/items", Path.Combine(AppContext.BaseDirectory, "Server", "items.json"));
-            MapText("service/social/authorize", p => Social(IsAuthorized(p["platform"]) ? "ok" : "no"));
+            MapText("service/social/authorize", p => IsAuthorized(p["platform"]) ? Social("ok") : "{\"errcode\":\"401\",\"msg\":\"not authorized\"}");
             MapText("service/social/share", p => { lock (Shares) Shares.Add(p); return Social("ok"); });
             MapFile("gamecenter/config.xml", Path.Combine(AppContext.BaseDirectory, "Server", "gamecenter-config.xml"));
             new LeaderboardStandIn(this);

@@ -6,14 +6,14 @@ using System.Threading;
 
 namespace Microsoft.Xna.Framework.GamerServices
 {
-    public enum MessageBoxIcon { None, Alert, Error, Warning }
+    public enum MessageBoxIcon { None }
 
     public static class Guide
     {
         sealed class KeyboardRequest : IAsyncResult
         {
             public AsyncCallback Callback;
-            public string Title, Description, DefaultText, Text;
+            public string Text;
             public object AsyncState { get; set; }
             public WaitHandle AsyncWaitHandle { get; } = new ManualResetEvent(false);
             public bool CompletedSynchronously => false;
@@ -28,7 +28,7 @@ namespace Microsoft.Xna.Framework.GamerServices
             string defaultText, AsyncCallback callback, object state)
         {
             if (pending != null) throw new InvalidOperationException("The keyboard is already shown.");
-            pending = new KeyboardRequest { Callback = callback, Title = title, Description = description, DefaultText = defaultText, AsyncState = state };
+            pending = new KeyboardRequest { Callback = callback, AsyncState = state };
             return pending;
         }
 

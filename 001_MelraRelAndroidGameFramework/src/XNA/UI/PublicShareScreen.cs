@@ -53,7 +53,6 @@ namespace MelraRel.Android.GameFramework.XNA.UI
         private string aeurl = defaultAeurl;
         private string success = "Shared Successfully!";
         private string noSocial = "Please select one platform at least.";
-        private string notAuthorized = "Authorization failed.";
         private string stringnullerror = "Description cannot be empty.";
         private string messageLength = string.Format("Description length can not exceed {0}.", MaxWord);
 
@@ -75,7 +74,6 @@ namespace MelraRel.Android.GameFramework.XNA.UI
         private MelraRel.Android.GameFramework.UI.Layer messageLayer;
         private bool cancelshare;
         private bool canshare;
-        private Action authorized;
         private List<string> currentList;
 
         private const int MaxWord = 115;
@@ -170,7 +168,6 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                 shareText = "分享";
                 success = "分享成功！";
                 noSocial = "请至少选择一个分享平台。";
-                notAuthorized = "授权失败。";
                 stringnullerror = "描述文字不能为空!";
                 currentList = chinaList.ToList();
                 sharingText = "正在分享...";
@@ -342,12 +339,6 @@ namespace MelraRel.Android.GameFramework.XNA.UI
 
         public override void Update(TimeSpan elapsedTime, TimeSpan totalTime)
         {
-            Action answer = authorized;
-            if (answer != null)
-            {
-                authorized = null;
-                answer();
-            }
             if (!cancelshare)
             {
                 if (canshare)
@@ -415,17 +406,16 @@ namespace MelraRel.Android.GameFramework.XNA.UI
                 return;
             }
             loadingLayer.Visible = true;
-            // The answer comes on a worker thread; Update applies it on the game thread.
-            GameService.CheckSocialAuthorize(name, (GameServiceResult result) => authorized = () =>
+            // The answer comes later, on the game thread, so the alert is shown from the callback.
+            GameService.CheckSocialAuthorize(name, (GameServiceResult result) =>
             {
-                string errorMessage = notAuthorized;
+                string errorMessage = "";
                 if (result.Error != null)
                 {
                     errorMessage = result.Error.Message;
                 }
                 else if ("ok".Equals(result.State))
                 {
-                    errorMessage = "";
                     btn.State = true;
                     list.Add(name);
                 }
