@@ -73,7 +73,7 @@ namespace Bubble.Tests
                 int dialogs = AlertDialog.Shown.Count;
                 Tap(screen, twitter);
                 FramesUntil(() => AlertDialog.Shown.Count > dialogs);
-                Assert.Equal("Twitter Authorization failed.", AlertDialog.Shown.Last().Message);
+                Assert.Equal("Twitter not authorized", AlertDialog.Shown.Last().Message);
                 Assert.False(twitter.State);
 
                 Tap(screen, facebook);
