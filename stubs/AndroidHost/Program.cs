@@ -1,6 +1,6 @@
 // Stand-in for Android itself: creates the launcher activity and calls its create step as the system
 // would, with the game's servers pointed at the local stand-in. The activity's view (the game) gets the
-// screen, a 480x800 window standing for the phone's, and the mouse as the finger.
+// screen, a 480x800 window standing for the phone's, the mouse as the finger and Escape as the back key.
 using System;
 using Bubble;
 using MelraRel.Android.GameFramework;
@@ -20,6 +20,7 @@ static class Program
             ((AEGame)game).IsFullScreen = false;
             game.IsMouseVisible = true;
             game.Components.Add(new MouseFinger(game));
+            game.Components.Add(new BackKey(game));
             // Android pauses the activity when the app leaves the screen and resumes it when it comes back.
             game.Deactivated += (s, e) => activity.PerformPause();
             game.Activated += (s, e) => activity.PerformResume();

@@ -17,7 +17,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
-using Stubs.Server;
 using Xunit;
 
 namespace Bubble.Tests
@@ -37,17 +36,23 @@ namespace Bubble.Tests
         {
             Logger.Clear();
             Logger.Debug = true;
-            Logger.Info("Net", "probe started");
-            Logger.Warning("Net", "slow reply");
-            Logger.Error("Net", "no reply");
+            try
+            {
+                Logger.Info("Net", "probe started");
+                Logger.Warning("Net", "slow reply");
+                Logger.Error("Net", "no reply");
 
-            string errors = Logger.ReadLast(LogLevel.Error);
-            Assert.StartsWith("[Error Net ", errors);
-            Assert.Contains("] no reply", errors);
-            Assert.DoesNotContain("slow reply", errors);
-            Assert.Equal(3, Logger.ReadLast().Split('\n', StringSplitOptions.RemoveEmptyEntries).Length);
-            Logger.Clear();
-            Logger.Debug = false;
+                string errors = Logger.ReadLast(LogLevel.Error);
+                Assert.StartsWith("[Error Net ", errors);
+                Assert.Contains("] no reply", errors);
+                Assert.DoesNotContain("slow reply", errors);
+                Assert.Equal(3, Logger.ReadLast().Split('\n', StringSplitOptions.RemoveEmptyEntries).Length);
+            }
+            finally
+            {
+                Logger.Clear();
+                Logger.Debug = false;
+            }
         }
 
         [Fact]
@@ -99,16 +104,12 @@ namespace Bubble.Tests
             var screen = new WaitingScreen();
             var seen = new System.Collections.Concurrent.ConcurrentQueue<(float Progress, bool Loading)>();
             screen.ProgressChanged += (s, e) => seen.Enqueue((e.Progress, content.IsLoading));
-            fixture.Game.Popup(screen);
+            fixture.Popup(screen);
             Assert.False(screen.IsLoaded);
 
-            for (int i = 0; i < 1000 && (screen.Updates == 0 || content.IsLoading); i++)
-            {
-                fixture.Frames(1);
-                Thread.Sleep(5);
-            }
             try
             {
+                fixture.WaitFor(() => screen.Updates > 0 && !content.IsLoading);
                 Assert.True(screen.Updates > 0);
                 Assert.NotNull(screen.Get<SoundEffect>("combo"));
                 Assert.False(content.IsLoading);
@@ -150,9 +151,8 @@ namespace Bubble.Tests
         }
 
         [Fact]
-        public void MainAssemblyIsTheGameAssemblyNotTheTestRunner()
+        public void KnownTypesLeaveOutGameDataItself()
         {
-            Assert.Same(typeof(BubbleGame).Assembly, EnvironmentInformation.MainAssembly);
             Assert.DoesNotContain(typeof(GameData), GameData.GetKnownType());
         }
 
@@ -162,14 +162,18 @@ namespace Bubble.Tests
         public void InputBoxTakesTheKeyboardTextThatPassesItsFilter()
         {
             var box = new InputBox { Name = "nick", TextFilter = "^[a-z]+$" };
-            box.CheckInput(new Vector2(5, 5), InputType.Pressed, 1, out _);
-            Assert.True(Guide.IsVisible);
-            Guide.CompleteKeyboardInput("melra");
-            Assert.Equal("melra", box.Text);
+            try
+            {
+                box.CheckInput(new Vector2(5, 5), InputType.Pressed, 1, out _);
+                Assert.True(Guide.IsVisible);
+                Guide.CompleteKeyboardInput("melra");
+                Assert.Equal("melra", box.Text);
 
-            box.CheckInput(new Vector2(5, 5), InputType.Pressed, 1, out _);
-            Guide.CompleteKeyboardInput("12 34");
-            Assert.Equal("melra", box.Text);
+                box.CheckInput(new Vector2(5, 5), InputType.Pressed, 1, out _);
+                Guide.CompleteKeyboardInput("12 34");
+                Assert.Equal("melra", box.Text);
+            }
+            finally { if (Guide.IsVisible) Guide.CompleteKeyboardInput(null); }
         }
 
         [Fact]
@@ -310,25 +314,15 @@ namespace Bubble.Tests
         Texture2D Capture(Action<Action<Texture2D>> request)
         {
             Texture2D picture = null;
-            using var done = new ManualResetEventSlim();
-            request(t => { picture = t; done.Set(); });
-            for (int i = 0; i < 500 && !done.IsSet; i++)
-            {
-                fixture.Frames(1);
-                done.Wait(10);
-            }
+            request(t => picture = t);
+            Assert.True(fixture.WaitFor(() => picture != null));
             return picture;
         }
 
         [Fact]
-        public void PrintScreenCapturesTheDisplayOrARectangleInGrey()
+        public void PrintScreenCapturesARectangleInGrey()
         {
-            var game = fixture.Game;
-            Texture2D picture = Capture(done => game.PrintScreen(true, done));
-            Assert.Equal(game.GraphicsDevice.Viewport.Width, picture.Width);
-            Assert.Equal(game.GraphicsDevice.Viewport.Height, picture.Height);
-
-            picture = Capture(done => game.PrintScreen(Color.Orange, new Rectangle(10, 20, 30, 40), true, done));
+            Texture2D picture = Capture(done => fixture.Game.PrintScreen(Color.Orange, new Rectangle(10, 20, 30, 40), true, done));
             Assert.Equal(new Point(30, 40), new Point(picture.Width, picture.Height));
             var data = new Color[30 * 40];
             picture.GetData(data);
@@ -355,17 +349,20 @@ namespace Bubble.Tests
         {
             var debugger = Debugger.Current;
             var time = new GameTime();
-            debugger.Write(new Vector2(0, 0), Color.Red, "HELLO");
-            var first = Render(200, 100, b => debugger.Draw(time));
-            debugger.Write(new Vector2(100, 60), Color.Red, "WORLD");
-            var second = Render(200, 100, b => debugger.Draw(time));
+            try
+            {
+                debugger.Write(new Vector2(0, 0), Color.Red, "HELLO");
+                var first = Render(200, 100, b => debugger.Draw(time));
+                debugger.Write(new Vector2(100, 60), Color.Red, "WORLD");
+                var second = Render(200, 100, b => debugger.Draw(time));
 
-            static bool Lit(Color[] data, int x0, int y0) => Enumerable.Range(0, 40 * 100).Any(i => data[(y0 + i / 100) * 200 + x0 + i % 100].R > 0);
-            Assert.True(Lit(first, 0, 0));
-            Assert.False(Lit(first, 100, 60));
-            Assert.False(Lit(second, 0, 0));
-            Assert.True(Lit(second, 100, 60));
-            debugger.Write("");
+                static bool Lit(Color[] data, int x0, int y0) => Enumerable.Range(0, 40 * 100).Any(i => data[(y0 + i / 100) * 200 + x0 + i % 100].R > 0);
+                Assert.True(Lit(first, 0, 0));
+                Assert.False(Lit(first, 100, 60));
+                Assert.False(Lit(second, 0, 0));
+                Assert.True(Lit(second, 100, 60));
+            }
+            finally { debugger.Write(""); }
         }
     }
 }

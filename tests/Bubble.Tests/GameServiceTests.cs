@@ -1,9 +1,5 @@
-using System;
-using System.Threading;
-using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.XNA;
 using MelraRel.Android.GameFramework.XNA.GameServiceModels;
-using Stubs.Server;
 using Xunit;
 
 namespace Bubble.Tests
@@ -14,27 +10,19 @@ namespace Bubble.Tests
         readonly GameFixture fixture;
         public GameServiceTests(GameFixture fixture) { this.fixture = fixture; }
 
-        GameServiceResult GetItemsFrom(Uri server)
+        GameServiceResult GetItems()
         {
-            string before = Environment.GetEnvironmentVariable(GameServerUrl.VariableName);
-            Environment.SetEnvironmentVariable(GameServerUrl.VariableName, server.ToString());
-            try
-            {
-                GameServiceResult result = null;
-                using var done = new ManualResetEventSlim();
-                GameService.GetItems(103, "en-US", r => { result = r; done.Set(); });
-                // The game loop runs meanwhile, as it would while the request is out.
-                for (int i = 0; i < 1000 && !done.IsSet; i++) { fixture.Frames(1); Thread.Sleep(10); }
-                Assert.True(done.IsSet, "callback never came");
-                return result;
-            }
-            finally { Environment.SetEnvironmentVariable(GameServerUrl.VariableName, before); }
+            GameServiceResult result = null;
+            GameService.GetItems(103, "en-US", r => result = r);
+            // The game loop runs meanwhile, as it would while the request is out.
+            Assert.True(fixture.WaitFor(() => result != null), "callback never came");
+            return result;
         }
 
         [Fact]
         public void CatalogueComesBackThroughGetItemsFromTheStandIn()
         {
-            GameServiceResult result = GetItemsFrom(fixture.Server.BaseUri);
+            GameServiceResult result = GetItems();
             Assert.Null(result.Error);
             Item[] items = Assert.IsType<Item[]>(result.State);
             Assert.Equal(3, items.Length);
@@ -45,10 +33,8 @@ namespace Bubble.Tests
         [Fact]
         public void RequestToAStandInThatIsNotRunningReachesTheCallbackAsError()
         {
-            var server = new GameServerStandIn();
-            Uri address = server.Start();
-            server.Stop();
-            GameServiceResult result = GetItemsFrom(address);
+            GameServiceResult result;
+            using (fixture.ServerDown()) result = GetItems();
             Assert.NotNull(result.Error);
             Assert.Null(result.State);
         }

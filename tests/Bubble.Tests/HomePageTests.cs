@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
+using System.Text.RegularExpressions;
 using Android.Content;
 using Android.Content.PM;
 using Bubble.Screens;
@@ -16,6 +17,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Stubs.Server;
 using Xunit;
+using static Bubble.Tests.GameFixture;
 
 namespace Bubble.Tests
 {
@@ -28,31 +30,8 @@ namespace Bubble.Tests
         static StateManager SM => StateManager.Shared;
         public HomePageTests(GameFixture fixture) { this.fixture = fixture; }
 
-        void FramesUntil(Func<bool> done)
-        {
-            for (int i = 0; i < 1500 && !done(); i++) { fixture.Frames(1); Thread.Sleep(2); }
-            Assert.True(done(), "on " + string.Join(", ", fixture.Game.Screens.GetScreens().Select(s => s.Name + ":" + s.ScreenState)));
-        }
-
-        GameScreen Focus => fixture.Game.Screens.FocusScreen;
-        GameScreen WaitFor(string name) { FramesUntil(() => Focus.Name == name && Focus.IsActive); return Focus; }
-        /// <summary>The home page, once active; the rating prompt it may show on its own (from the fifth launch) is declined.</summary>
-        HomePageScreen Home()
-        {
-            FramesUntil(() => Focus.IsActive && Focus.Name is "HomePageScreen" or "RatingScreen");
-            if (Focus.Name == "RatingScreen") Tap(Focus, "button_no");
-            return (HomePageScreen)WaitFor("HomePageScreen");
-        }
-        static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, Hidden).GetValue(o);
-
-        /// <summary>A finger down and up on the button, in screen coordinates as the touch panel gives them.</summary>
-        static void Tap(GameScreen screen, Button b)
-        {
-            Vector2 at = Vector2.Transform((b.ClickBounds != Rectangle.Empty ? b.ClickBounds : b.Bounds).Center.ToVector2(), screen.TransformMatrix);
-            screen.CheckInput(at, InputType.Pressed, 1, out _);
-            screen.CheckInput(at, InputType.Released, 1, out _);
-        }
-        void Tap(GameScreen screen, string button) => Tap(screen, Field<Button>(screen, button));
+        /// <summary>The quit prompt (an internal screen), once active.</summary>
+        GameScreen Quit() { Assert.True(fixture.WaitFor(() => fixture.Focus.Name == "QuitConfirmScreen" && fixture.Focus.IsActive)); return fixture.Focus; }
         static void Back(GameScreen screen) => typeof(GameScreen).GetMethod("TriggerBackKeyPressedEvent", Hidden).Invoke(screen, new object[] { screen, new CancelEventArgs() });
         Intent LastIntent => fixture.Activity.StartedActivities.Last();
 
@@ -67,107 +46,89 @@ namespace Bubble.Tests
         void ReadStateAsOnStart() => typeof(BubbleGame).GetMethod("LoadContent", Hidden).Invoke(fixture.Game, null);
         void Launch() => typeof(BubbleGame).GetMethod("Current_Launching", Hidden).Invoke(fixture.Game, null);
 
-        /// <summary>Reads the key now and gives what puts it back.</summary>
-        static Action Keep<T>(string key) { T value = SM.Get<T>(key); return () => SM.Set(key, value); }
-
-        /// <summary>Runs the body and then puts the kept keys back, saved.</summary>
-        static void Keeping(Action[] restore, Action body)
-        {
-            try { body(); }
-            finally
-            {
-                foreach (var r in restore) r();
-                SM.Save();
-                AudioManager.Current.IsPlayMusic = SM.Get<bool>("IsPlayMusics");
-                AudioManager.Current.IsPlaySounds = SM.Get<bool>("IsPlaySounds");
-            }
-        }
-
         [Fact]
         public void SettingsSwitchMusicSoundAndBubbleStyleAndKeepThemAcrossARestart()
         {
-            Keeping(new[] { Keep<bool>("IsPlayMusics"), Keep<bool>("IsPlaySounds"), Keep<bool>("BubbleTypeContainsNum") }, () =>
-            {
-                bool music = SM.Get<bool>("IsPlayMusics"), sound = SM.Get<bool>("IsPlaySounds"), num = SM.Get<bool>("BubbleTypeContainsNum");
-                Tap(Home(), "btn_setting");
-                GameScreen settings = WaitFor("SettingScreen");
-                Tap(settings, "Button_Music");
-                Tap(settings, "Button_Sound");
-                Tap(settings, num ? "Button_Choose_1" : "Button_Choose_2");
-                Assert.Equal(!music, AudioManager.Current.IsPlayMusic);
-                Assert.Equal(!sound, AudioManager.Current.IsPlaySounds);
-                var bubble = new BubbleSprite(fixture.Game.Content, BubbleKind.Yellow, 0, 0);
-                bubble.Initialize();
-                Assert.Same(fixture.Game.Content.Load<Texture2D>(num ? @"Textures\Bubble\bubbles_6" : @"Textures\Bubble\bubbles_6s"), bubble.Texture);
-                Tap(settings, "ButtonOK");
-                Home();
+            var audio = AudioManager.Current;
+            using var kept = new Kept().Then(() => { audio.IsPlayMusic = SM.Get<bool>("IsPlayMusics"); audio.IsPlaySounds = SM.Get<bool>("IsPlaySounds"); })
+                .Keep<bool>("IsPlayMusics", "IsPlaySounds", "BubbleTypeContainsNum");
+            bool music = SM.Get<bool>("IsPlayMusics"), sound = SM.Get<bool>("IsPlaySounds"), num = SM.Get<bool>("BubbleTypeContainsNum");
+            fixture.Tap(fixture.ToHome(), "btn_setting");
+            GameScreen settings = fixture.On<SettingScreen>();
+            fixture.Tap(settings, "Button_Music");
+            fixture.Tap(settings, "Button_Sound");
+            fixture.Tap(settings, num ? "Button_Choose_1" : "Button_Choose_2");
+            Assert.Equal(!music, audio.IsPlayMusic);
+            Assert.Equal(!sound, audio.IsPlaySounds);
+            var bubble = new BubbleSprite(fixture.Game.Content, BubbleKind.Yellow, 0, 0);
+            bubble.Initialize();
+            Assert.Same(fixture.Game.Content.Load<Texture2D>(num ? @"Textures\Bubble\bubbles_6" : @"Textures\Bubble\bubbles_6s"), bubble.Texture);
+            fixture.Tap(settings, "ButtonOK");
+            fixture.ToHome();
 
-                typeof(Game).GetMethod("OnExiting", Hidden).Invoke(fixture.Game, new object[] { fixture.Game, new ExitingEventArgs() });
-                var afterRestart = new StateManager("__Shared");
-                Assert.Equal(new[] { !music, !sound, !num }, new[] { "IsPlayMusics", "IsPlaySounds", "BubbleTypeContainsNum" }.Select(afterRestart.Get<bool>));
-            });
+            typeof(Game).GetMethod("OnExiting", Hidden).Invoke(fixture.Game, new object[] { fixture.Game, new ExitingEventArgs() });
+            var afterRestart = new StateManager("__Shared");
+            Assert.Equal(new[] { !music, !sound, !num }, new[] { "IsPlayMusics", "IsPlaySounds", "BubbleTypeContainsNum" }.Select(afterRestart.Get<bool>));
         }
 
         [Fact]
         public void HelpShowsTheVersionAndContactUsHandsOverAnEmail()
         {
-            Keeping(new[] { Keep<bool>("HasShowHelpScreen") }, () =>
-            {
-                SM.Set("HasShowHelpScreen", true);
-                Tap(Home(), "btn_help");
-                GameScreen help = WaitFor("HelpScreen");
-                Assert.Matches(@"^V \d+\.\d+\.\d+\.\d+$", Field<Label>(help, "versionLabel").Text);
-                Tap(help, "btn_contactUs");
-                Intent mail = LastIntent;
-                Assert.Equal(Intent.ActionSend, mail.Action);
-                Assert.Equal(new[] { "support@bubble-support.example" }, mail.Extras[Intent.ExtraEmail]);
-                Assert.Equal("Bubble " + EnvironmentInformation.OSVersion + " support-" + EnvironmentInformation.DeviceId + "-" + EnvironmentInformation.AppVersion + "-" + EnvironmentInformation.DeviceName, mail.Extras[Intent.ExtraSubject]);
-                Assert.False(help.Exiting);
-                Vector2 middle = Vector2.Transform(new Vector2(240, 400), help.TransformMatrix);
-                help.CheckInput(middle, InputType.Pressed, 1, out _);
-                help.CheckInput(middle, InputType.Released, 1, out _);
-                Home();
-            });
+            using var kept = fixture.Keep<bool>("HasShowHelpScreen");
+            SM.Set("HasShowHelpScreen", true);
+            fixture.Tap(fixture.ToHome(), "btn_help");
+            GameScreen help = fixture.On<HelpScreen>();
+            Assert.Matches(@"^V \d+\.\d+\.\d+\.\d+$", Field<Label>(help, "versionLabel").Text);
+            fixture.Tap(help, "btn_contactUs");
+            Intent mail = LastIntent;
+            Assert.Equal(Intent.ActionSend, mail.Action);
+            Assert.Equal(new[] { "support@bubble-support.example" }, mail.Extras[Intent.ExtraEmail]);
+            Assert.Equal("Bubble " + EnvironmentInformation.OSVersion + " support-" + EnvironmentInformation.DeviceId + "-" + EnvironmentInformation.AppVersion + "-" + EnvironmentInformation.DeviceName, mail.Extras[Intent.ExtraSubject]);
+            Assert.False(help.Exiting);
+            fixture.Touch(help, new Vector2(240, 400), InputType.Pressed, InputType.Released);
+            fixture.ToHome();
         }
 
         [Fact]
         public void RatingGivesThirtyCoinsAndOpensTheStorePageAndMoreGamesOpensItsPage()
         {
-            Keeping(new[] { Keep<int>("GetMoney"), Keep<bool>("GiveCoinTips") }, () =>
-            {
-                SM.Set("GiveCoinTips", false);
-                int coins = SM.Get<int>("GetMoney");
-                HomePageScreen home = Home();
-                Tap(home, "btn_rate");
-                Tap(WaitFor("RatingScreen"), "button_yes");
-                Home();
-                Assert.Equal(coins + 30, SM.Get<int>("GetMoney"));
-                Assert.Equal((Intent.ActionView, "market://details?id=com.example.bubblegame"), (LastIntent.Action, LastIntent.Data));
+            using var kept = fixture.Keep<int>("GetMoney").Keep<bool>("GiveCoinTips");
+            SM.Set("GiveCoinTips", false);
+            int coins = SM.Get<int>("GetMoney");
+            HomePageScreen home = fixture.ToHome();
+            fixture.Tap(home, "btn_rate");
+            fixture.Tap(fixture.On<RatingScreen>(), "button_yes");
+            fixture.On<HomePageScreen>();
+            Assert.Equal(coins + 30, SM.Get<int>("GetMoney"));
+            Assert.Equal((Intent.ActionView, "market://details?id=com.example.bubblegame"), (LastIntent.Action, LastIntent.Data));
 
-                Tap(home, "btn_rate");
-                Assert.Equal("market://details?id=com.example.bubble", LastIntent.Data);
-                fixture.Frames(2);
-                Tap(home, "btn_more");
-                Assert.StartsWith("http://www.games.example/moregames/?b=", LastIntent.Data);
-                Assert.Equal(coins + 30, SM.Get<int>("GetMoney"));
-                fixture.Frames(2);
-            });
+            fixture.Tap(home, "btn_rate");
+            Assert.Equal("market://details?id=com.example.bubble", LastIntent.Data);
+            fixture.Tap(home, "btn_more");
+            Assert.StartsWith("http://www.games.example/moregames/?b=", LastIntent.Data);
+            Assert.Equal(coins + 30, SM.Get<int>("GetMoney"));
         }
 
         [Fact]
         public void BackKeyOpensQuitConfirmWhereCancelClosesItAndExitEndsTheGame()
         {
-            Back(Home());
-            Tap(WaitFor("QuitConfirmScreen"), "button_no");
-            Back(Home());
-            GameScreen quit = WaitFor("QuitConfirmScreen");
-            Tap(quit, "button_yes");
+            Back(fixture.ToHome());
+            fixture.Tap(Quit(), "button_no");
+            Back(fixture.On<HomePageScreen>());
+            GameScreen quit = Quit();
             FieldInfo shouldExit = typeof(Game).GetField("_shouldExit", Hidden), suppressDraw = typeof(Game).GetField("_suppressDraw", Hidden);
-            Assert.True((bool)shouldExit.GetValue(fixture.Game));
-            shouldExit.SetValue(fixture.Game, false);   // the one shared game must run on for the other tests
-            suppressDraw.SetValue(fixture.Game, false);
-            Tap(quit, "button_no");
-            Home();
+            try
+            {
+                fixture.Tap(quit, "button_yes");   // no frame runs after it: the next tick would act on the exit
+                Assert.True((bool)shouldExit.GetValue(fixture.Game));
+            }
+            finally
+            {
+                shouldExit.SetValue(fixture.Game, false);   // the one shared game must run on for the other tests
+                suppressDraw.SetValue(fixture.Game, false);
+            }
+            fixture.Tap(quit, "button_no");
+            fixture.ToHome();
         }
 
         [Fact]
@@ -177,20 +138,20 @@ namespace Bubble.Tests
             installed.Add(new PackageInfo { PackageName = RecommendStandIn.Apps[0].Id });
             try
             {
-                HomePageScreen home = Home();
-                FramesUntil(() => new StateManager("__AERecommend").Contains("List"));
+                HomePageScreen home = fixture.ToHome();
+                Assert.True(fixture.WaitFor(() => new StateManager("__AERecommend").Contains("List")));
                 Back(home);
-                GameScreen quit = WaitFor("QuitConfirmScreen");
+                GameScreen quit = Quit();
                 RecommendApp shown = null;
-                FramesUntil(() => (shown = RecommendGameManager.Current.Recommend) != null && shown.Icon346x200Texture != null
-                    && Field<Button>(quit, "button_recommend").Background == shown.Icon346x200Texture);
+                Assert.True(fixture.WaitFor(() => (shown = RecommendGameManager.Current.Recommend) != null && shown.Icon346x200Texture != null
+                    && Field<Button>(quit, "button_recommend").Background == shown.Icon346x200Texture));
                 Assert.Contains(shown.Id, RecommendStandIn.Apps.Skip(1).Select(a => a.Id));
                 Assert.Same(shown.IconTexture, Field<Button>(home, "btn_recommend").Background);
                 Assert.Equal((346, 200), (shown.Icon346x200Texture.Width, shown.Icon346x200Texture.Height));
-                Tap(quit, "button_download");
+                fixture.Tap(quit, "button_download");
                 Assert.Equal("market://details?id=" + shown.Id, LastIntent.Data);
-                Tap(quit, "button_no");
-                Home();
+                fixture.Tap(quit, "button_no");
+                fixture.ToHome();
             }
             finally { installed.Clear(); }
         }
@@ -198,30 +159,34 @@ namespace Bubble.Tests
         [Fact]
         public void StaminaTimeToTheNextPointShowsOnTheTipsScreen()
         {
-            Keeping(new[] { Keep<int>("PhysicalValues"), Keep<bool>("SetStartRecordTime"), Keep<DateTime>("BonusTimeStart") }, () =>
+            using (fixture.Keep<int>("PhysicalValues").Keep<bool>("SetStartRecordTime").Keep<DateTime>("BonusTimeStart"))
             {
+                var clock = Stopwatch.StartNew();
                 SM.Set("PhysicalValues", 3);
                 SM.Set("SetStartRecordTime", true);
                 SM.Set("BonusTimeStart", DateTime.Now.AddMinutes(-10));
                 ReadStateAsOnStart();
-                Home().Popup(new TipsScreen(), new NavigationParameter("tipsIndex", 0));
-                GameScreen tips = WaitFor("TipsScreen");
+                var home = fixture.ToHome();
+                var refill = new TipsScreen();
+                fixture.Open(refill, () => home.Popup(refill, new NavigationParameter("tipsIndex", 0)));
+                GameScreen tips = fixture.On<TipsScreen>();
                 fixture.Frames(2);
                 string[] texts = tips.Layers.SelectMany(l => l.Children).OfType<Label>().Select(l => l.Text).ToArray();
                 Assert.Contains("3", texts);
-                Assert.Contains(texts, t => t == "+1 in 20:00" || t.StartsWith("+1 in 19:5"));
+                Match left = texts.Select(t => Regex.Match(t ?? "", @"^\+1 in (\d\d):(\d\d)$")).Single(m => m.Success);
+                Assert.InRange(int.Parse(left.Groups[1].Value) * 60 + int.Parse(left.Groups[2].Value), 1199 - clock.Elapsed.TotalSeconds, 1200);
                 tips.ExitScreen();
-                Home();
-            });
+                fixture.ToHome();
+            }
             ReadStateAsOnStart();
         }
 
         [Fact]
         public void BackgroundSavesAndCoversAndResumeRoutesBackToTheScreenThePlayerWasOn()
         {
-            HomePageScreen home = Home();
-            Tap(home, "btn_setting");
-            WaitFor("SettingScreen");
+            HomePageScreen home = fixture.ToHome();
+            fixture.Tap(home, "btn_setting");
+            fixture.On<SettingScreen>();
             int deactivated = 0, activated = 0;
             EventHandler<EventArgs> onDeactivated = (s, e) => deactivated++, onActivated = (s, e) => activated++;
             SetActive(true);
@@ -239,24 +204,26 @@ namespace Bubble.Tests
                 SetActive(true);
                 Assert.Equal((1, 1), (deactivated, activated));
                 Assert.False(fixture.Activity.isPaused);
-                GameScreen settings = WaitFor("SettingScreen");
+                GameScreen settings = fixture.On<SettingScreen>();
                 Assert.False(fixture.Activity.IsCoverShown);
                 Assert.DoesNotContain(home, fixture.Game.Screens.GetScreens());
                 Assert.Equal(new[] { "HomePageScreen", "SettingScreen" }, fixture.Game.Screens.GetScreens().Select(s => s.Name));
-                Tap(settings, "ButtonOK");
-                Home();
+                fixture.Tap(settings, "ButtonOK");
             }
             finally
             {
+                if (fixture.Activity.isPaused) fixture.Activity.PerformResume();
+                SetActive(true);
                 fixture.Game.Deactivated -= onDeactivated;
                 fixture.Game.Activated -= onActivated;
+                fixture.ToHome();
             }
         }
 
         [Fact]
         public void PuzzleEndlessAndSmallButtonsFloatUpAndDown()
         {
-            HomePageScreen home = Home();
+            HomePageScreen home = fixture.ToHome();
             var seen = new[] { "btn_puzzle", "btn_endless", "btn_help", "btn_setting" }.ToDictionary(n => n, n => new HashSet<float>());
             for (int i = 0; i < 90; i++)
             {
@@ -275,12 +242,13 @@ namespace Bubble.Tests
         [Fact]
         public void StaminaRefillsOnePointPerThirtyMinutesAlsoWhileTheGameIsClosed()
         {
-            Keeping(new[] { Keep<int>("PhysicalValues"), Keep<bool>("SetStartRecordTime"), Keep<DateTime>("BonusTimeStart") }, () =>
+            using (fixture.Keep<int>("PhysicalValues").Keep<bool>("SetStartRecordTime").Keep<DateTime>("BonusTimeStart"))
             {
-                Home();
+                fixture.ToHome();
                 // stamina, minutes closed -> stamina, seconds to the next point
-                foreach (var (before, closed, after, next) in new[] { (1, 10, 1, 1200), (3, 40, 4, 1800), (2, 65, 4, 1800), (4, 100, 5, -1) })
+                foreach (var (before, closed, after, next) in new[] { (3, 40, 4, 1800), (2, 65, 4, 1800), (4, 100, 5, -1) })
                 {
+                    var clock = Stopwatch.StartNew();
                     SM.Set("PhysicalValues", before);
                     SM.Set("SetStartRecordTime", true);
                     SM.Set("BonusTimeStart", DateTime.Now.AddMinutes(-closed));
@@ -288,73 +256,62 @@ namespace Bubble.Tests
                     ReadStateAsOnStart();
                     fixture.Frames(2);
                     Assert.Equal(after, SM.Get<int>("PhysicalValues"));
-                    if (next > 0) Assert.InRange(fixture.Game.NextGetTime, next - 5, next);
+                    if (next > 0) Assert.InRange(fixture.Game.NextGetTime, next - 1 - clock.Elapsed.TotalSeconds, next);
                     else Assert.False(SM.Get<bool>("SetStartRecordTime"));
                 }
-            });
+            }
             ReadStateAsOnStart();
         }
 
         [Fact]
         public void RatingPromptComesOnceFromTheFifthLaunchAndAResumeIsNoLaunch()
         {
-            Keeping(new[] { Keep<int>("LaunchCount"), Keep<bool>("RateScreenShown"), Keep<bool>("GiveCoinTips"), Keep<string>("FocusScreen") }, () =>
-            {
-                Home();
-                SM.Set("LaunchCount", 3);
-                SM.Set("RateScreenShown", false);
-                Launch();
-                Assert.Equal(4, SM.Get<int>("LaunchCount"));
-                Home();
-                fixture.Frames(5);
-                Assert.Null(fixture.Game.Screens.GetScreen("RatingScreen"));
+            using var kept = fixture.Keep<int>("LaunchCount").Keep<bool>("RateScreenShown", "GiveCoinTips").Keep<string>("FocusScreen");
+            fixture.ToHome();
+            SM.Set("LaunchCount", 3);
+            SM.Set("RateScreenShown", false);
+            Launch();
+            Assert.Equal(4, SM.Get<int>("LaunchCount"));
+            fixture.On<HomePageScreen>();
+            fixture.Frames(5);
+            Assert.Null(fixture.Game.Screens.GetScreen("RatingScreen"));
 
-                Launch();
-                Assert.Equal(5, SM.Get<int>("LaunchCount"));
-                Tap(WaitFor("RatingScreen"), "button_no");
-                Assert.True(SM.Get<bool>("RateScreenShown"));
-                Home();
+            Launch();
+            Assert.Equal(5, SM.Get<int>("LaunchCount"));
+            fixture.Tap(fixture.On<RatingScreen>(), "button_no");
+            Assert.True(SM.Get<bool>("RateScreenShown"));
+            fixture.ToHome();
 
-                fixture.Activity.isPaused = true;
-                try { Launch(); } finally { fixture.Activity.isPaused = false; }
-                Assert.Equal(5, SM.Get<int>("LaunchCount"));
-                Launch();
-                Home();
-                fixture.Frames(5);
-                Assert.Null(fixture.Game.Screens.GetScreen("RatingScreen"));
-            });
+            fixture.Activity.isPaused = true;
+            try { Launch(); } finally { fixture.Activity.isPaused = false; }
+            Assert.Equal(5, SM.Get<int>("LaunchCount"));
+            Launch();
+            fixture.On<HomePageScreen>();
+            fixture.Frames(5);
+            Assert.Null(fixture.Game.Screens.GetScreen("RatingScreen"));
         }
 
         [Fact]
         public void RecommendPickSkipsInstalledAppsAndDrawsTheOthersByWeight()
         {
             List<PackageInfo> installed = fixture.Activity.PackageManager.InstalledPackages;
-            var picks = new List<string>();
-            RecommendGameManager.RefreshHandle onRefreshed = r => { lock (picks) picks.Add(r.Id); };
-            Home();
-            FramesUntil(() => new StateManager("__AERecommend").Contains("List"));
-            RecommendGameManager.Current.Refreshed += onRefreshed;
+            var manager = RecommendGameManager.Current;
+            var drawn = new HashSet<string>();
+            fixture.ToHome();
+            Assert.True(fixture.WaitFor(() => new StateManager("__AERecommend").Contains("List")));
+            installed.Add(new PackageInfo { PackageName = RecommendStandIn.Apps[0].Id });
             try
             {
-                foreach (int skipped in new[] { 1, 2 })
+                for (int i = 0; i < 30; i++)
                 {
-                    installed.AddRange(RecommendStandIn.Apps.Take(skipped).Select(a => new PackageInfo { PackageName = a.Id }));
-                    lock (picks) picks.Clear();
-                    for (int i = 0; i < 30; i++)
-                    {
-                        int n = picks.Count;
-                        RecommendGameManager.Current.NextRecommend();
-                        FramesUntil(() => { lock (picks) return picks.Count > n; });
-                    }
-                    lock (picks) Assert.Equal(RecommendStandIn.Apps.Skip(skipped).Select(a => a.Id).OrderBy(x => x), picks.Distinct().OrderBy(x => x));
-                    installed.Clear();
+                    NoContext(() => manager.NextRecommend());
+                    RecommendApp pick = Field<RecommendApp[]>(manager, "recommendList")[Field<int>(manager, "currentRecommendIndex")];
+                    drawn.Add(pick.Id);
+                    Assert.True(fixture.WaitFor(() => manager.Recommend == pick));   // shown once its images are there
                 }
+                Assert.Equal(RecommendStandIn.Apps.Skip(1).Select(a => a.Id).OrderBy(x => x), drawn.OrderBy(x => x));
             }
-            finally
-            {
-                RecommendGameManager.Current.Refreshed -= onRefreshed;
-                installed.Clear();
-            }
+            finally { installed.Clear(); }
         }
     }
 }

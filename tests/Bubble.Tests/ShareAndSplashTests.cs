@@ -23,36 +23,11 @@ namespace Bubble.Tests
 
         public ShareAndSplashTests(GameFixture fixture) { this.fixture = fixture; }
 
-        void FramesUntil(Func<bool> done)
-        {
-            for (int i = 0; i < 1000 && !done(); i++)
-            {
-                fixture.Frames(1);
-                Thread.Sleep(2);
-            }
-            Assert.True(done());
-        }
-
-        /// <summary>The game's own splash navigates every screen away; a test opens its screen after it.</summary>
-        void WaitForTheGamesHomePage()
-        {
-            FramesUntil(() => !(fixture.Game.Screens.FocusScreen is Bubble.Screens.SplashScreen) && fixture.Game.Screens.FocusScreen.IsActive);
-        }
-
-        static void Tap(GameScreen screen, Element target)
-        {
-            Vector2 at = Vector2.Transform(target.Position + new Vector2(10, 10), screen.TransformMatrix);
-            screen.CheckInput(at, InputType.Pressed, 1, out _);
-            screen.CheckInput(at, InputType.Released, 1, out _);
-        }
-
         [Fact]
         public void ShareScreenSharesToAnAuthorisedPlatformAndReportsARefusal()
         {
-            WaitForTheGamesHomePage();
-            var server = new GameServerStandIn();
-            string old = Environment.GetEnvironmentVariable(GameServerUrl.VariableName);
-            Environment.SetEnvironmentVariable(GameServerUrl.VariableName, server.Start().ToString());
+            fixture.ToHome();
+            var server = fixture.Server;
             var data = new StateManager("PublicShareScreenData");
             data.Set("SharedList", new List<string>());
             data.Save();
@@ -62,29 +37,29 @@ namespace Bubble.Tests
                 server.Authorize("facebook");
                 Texture2D shot = null;
                 fixture.Game.PrintScreen(t => shot = t);
-                FramesUntil(() => shot != null);
+                Assert.True(fixture.WaitFor(() => shot != null));
 
                 screen.SetInfo(shot, "", "en-US", "http://127.0.0.1/bubble");
-                fixture.Game.Popup(screen);
-                FramesUntil(() => screen.IsActive);
+                fixture.Popup(screen);
+                Assert.True(fixture.WaitFor(() => screen.IsActive));
                 Layer ui = screen.Layers[0];
                 MyButton facebook = ui.GetChild<MyButton>("facebook"), twitter = ui.GetChild<MyButton>("twitter");
 
                 int dialogs = AlertDialog.Shown.Count;
-                Tap(screen, twitter);
-                FramesUntil(() => AlertDialog.Shown.Count > dialogs);
+                fixture.Tap(screen, twitter);
+                Assert.True(fixture.WaitFor(() => AlertDialog.Shown.Count > dialogs));
                 Assert.Equal("Twitter not authorized", AlertDialog.Shown.Last().Message);
                 Assert.False(twitter.State);
 
-                Tap(screen, facebook);
-                FramesUntil(() => facebook.State);
+                fixture.Tap(screen, facebook);
+                Assert.True(fixture.WaitFor(() => facebook.State));
 
-                Tap(screen, ui.Children.OfType<InputLabel>().Single());
+                fixture.Tap(screen, ui.Children.OfType<InputLabel>().Single());
                 Assert.True(Guide.IsVisible);
                 Guide.CompleteKeyboardInput("I popped 300 bubbles!");
 
-                Tap(screen, ui.Children.OfType<StringButton>().Single());
-                FramesUntil(() => screen.ScreenState == ScreenState.RemovedFromStack);
+                fixture.Tap(screen, ui.Children.OfType<StringButton>().Single());
+                Assert.True(fixture.WaitFor(() => screen.ScreenState == ScreenState.RemovedFromStack));
                 var share = Assert.Single(server.Shares);
                 Assert.Equal("facebook", share["platform"]);
                 Assert.Equal("I popped 300 bubbles!", share["message"]);
@@ -98,15 +73,14 @@ namespace Bubble.Tests
                 data = new StateManager("PublicShareScreenData");
                 data.Set("SharedList", new List<string>());
                 data.Save();
-                Environment.SetEnvironmentVariable(GameServerUrl.VariableName, old);
-                server.Stop();
+                server.Shares.Clear();
             }
         }
 
         [Fact]
         public void SplashAsksForAudioSpinsTheReelsAndNavigatesToItsTargetScreen()
         {
-            WaitForTheGamesHomePage();
+            fixture.ToHome();
             GameScreen found = fixture.Game.Screens.FocusScreen;
             var audio = AudioManager.Current;
             bool music = audio.IsPlayMusic, sounds = audio.IsPlaySounds;
@@ -114,17 +88,17 @@ namespace Bubble.Tests
             var splash = new MeltatoSplashScreen();
             try
             {
-                fixture.Game.Navigate(splash,
+                fixture.Open(splash, () => fixture.Game.Navigate(splash,
                     new NavigationParameter("GameIconPath", "Textures\\Homepage\\btn_puzzle"),
                     new NavigationParameter("GameSnapshotPath", "Textures\\Background\\bg_1_1"),
                     new NavigationParameter("AELogoPath", "Textures\\Homepage\\aeLogo"),
                     new NavigationParameter("TargetScreen", found.GetType()),
-                    new NavigationParameter("TargetScreenParameters", found.Parameters.Select(p => new NavigationParameter(p.Key, p.Value)).ToArray()));
-                FramesUntil(() => splash.IsActive);
+                    new NavigationParameter("TargetScreenParameters", found.Parameters.Select(p => new NavigationParameter(p.Key, p.Value)).ToArray())));
+                Assert.True(fixture.WaitFor(() => splash.IsActive));
 
-                Tap(splash, splash.Layers[0].Children.OfType<Button>().First());
+                fixture.Tap(splash, splash.Layers[0].Children.OfType<Button>().First());
                 Assert.True(audio.IsPlayMusic && audio.IsPlaySounds);
-                FramesUntil(() => splash.ScreenState == ScreenState.RemovedFromStack);
+                Assert.True(fixture.WaitFor(() => splash.ScreenState == ScreenState.RemovedFromStack));
                 GameScreen target = fixture.Game.Screens.FocusScreen;
                 Assert.IsType(found.GetType(), target);
                 Assert.NotSame(found, target);

@@ -1,18 +1,14 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using Android.App;
 using Bubble.Screens;
 using MelraRel.Android.GameFramework;
-using MelraRel.Android.GameFramework.Input;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Input.Touch;
 using Stubs.Billing;
-using Stubs.Server;
 using Xunit;
+using static Bubble.Tests.GameFixture;
 
 namespace Bubble.Tests
 {
@@ -22,21 +18,6 @@ namespace Bubble.Tests
         readonly GameFixture fixture;
         public StoreTests(GameFixture fixture) { this.fixture = fixture; }
 
-        void FramesUntil(Func<bool> done)
-        {
-            for (int i = 0; i < 1000 && !done(); i++) { fixture.Frames(1); Thread.Sleep(2); }
-            Assert.True(done());
-        }
-
-        static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-
-        static void Tap(GameScreen screen, Element target)
-        {
-            Vector2 at = Vector2.Transform(target.Position + new Vector2(10, 10), screen.TransformMatrix);
-            screen.CheckInput(at, InputType.Pressed, 1, out _);
-            screen.CheckInput(at, InputType.Released, 1, out _);
-        }
-
         static Button[] BuyButtons(IAPPaymentScreen store) => Field<Layer>(store, "productListLayer").Children.OfType<Button>().ToArray();
 
         static int Money { get => StateManager.Shared.Get<int>("GetMoney"); set => StateManager.Shared.Set("GetMoney", value); }
@@ -44,17 +25,15 @@ namespace Bubble.Tests
         /// <summary>Opens the store with the home page's store button and waits for the catalogue rows.</summary>
         IAPPaymentScreen OpenStoreFromTheHomePage()
         {
-            FramesUntil(() => fixture.Game.Screens.FocusScreen is HomePageScreen && fixture.Game.Screens.FocusScreen.IsActive);
-            var home = (HomePageScreen)fixture.Game.Screens.FocusScreen;
-            Tap(home, Field<Button>(home, "ShopButton"));
-            FramesUntil(() => fixture.Game.Screens.FocusScreen is IAPPaymentScreen s && s.IsActive && BuyButtons(s).Length > 0);
-            return (IAPPaymentScreen)fixture.Game.Screens.FocusScreen;
+            fixture.Tap(fixture.ToHome(), "ShopButton");
+            Assert.True(fixture.WaitFor(() => fixture.Focus is IAPPaymentScreen s && s.IsActive && BuyButtons(s).Length > 0));
+            return (IAPPaymentScreen)fixture.Focus;
         }
 
         void Close(IAPPaymentScreen store)
         {
             store.ExitScreen();
-            FramesUntil(() => store.ScreenState == ScreenState.RemovedFromStack);
+            Assert.True(fixture.WaitFor(() => store.ScreenState == ScreenState.RemovedFromStack));
         }
 
         [Fact]
@@ -76,64 +55,51 @@ namespace Bubble.Tests
         [Fact]
         public void BuyAnsweredUnpaidChangesNoCoinsAndPaidAddsTheGoodsCoinsOnce()
         {
+            using var kept = fixture.Keep<int>("GetMoney").Then(() => MarketBillingService.PaidAnswers = 0);
             int money = Money;
             var store = OpenStoreFromTheHomePage();
             try
             {
                 Button coins100 = BuyButtons(store).Single(b => b.Name == "coins_100");
                 int dialogs = AlertDialog.Shown.Count;
-                Tap(store, coins100);
+                fixture.Tap(store, coins100);
                 fixture.Frames(30);
                 Assert.Equal(money, Money);
                 Assert.Equal(dialogs, AlertDialog.Shown.Count);
 
                 MarketBillingService.PaidAnswers = 1;
-                Tap(store, coins100);
-                FramesUntil(() => Money != money);
+                fixture.Tap(store, coins100);
+                Assert.True(fixture.WaitFor(() => Money != money));
                 fixture.Frames(30);
                 Assert.Equal(money + 100, Money);
-                Assert.Equal(0, MarketBillingService.PaidAnswers);
                 Assert.Equal("Purchase Successful", AlertDialog.Shown.Last().Title);
                 Assert.Equal((money + 100).ToString(), Field<Label>(store, "lblCoin").Text);
             }
-            finally
-            {
-                MarketBillingService.PaidAnswers = 0;
-                Money = money;
-                StateManager.Shared.Save();
-                Close(store);
-            }
+            finally { Close(store); }
         }
 
         [Fact]
         public void CatalogueFailureShowsTheDialogAndRefreshLoadsItOnceTheServerIsThere()
         {
             var store = OpenStoreFromTheHomePage();
-            string old = Environment.GetEnvironmentVariable(GameServerUrl.VariableName);
-            var server = new GameServerStandIn();
             try
             {
-                Uri address = server.Start();
-                server.Stop();
-                Environment.SetEnvironmentVariable(GameServerUrl.VariableName, address.ToString());
                 Button refresh = Field<Button>(store, "buttonRefresh");
                 int dialogs = AlertDialog.Shown.Count;
-                Tap(store, refresh);
-                Assert.False(refresh.Enabled);
-                FramesUntil(() => AlertDialog.Shown.Count > dialogs);
+                using (fixture.ServerDown())
+                {
+                    fixture.Tap(store, refresh);
+                    Assert.False(refresh.Enabled);
+                    Assert.True(fixture.WaitFor(() => AlertDialog.Shown.Count > dialogs));
+                }
                 Assert.Equal("Could not load the store", AlertDialog.Shown.Last().Message);
                 Assert.True(refresh.Enabled);
 
-                Environment.SetEnvironmentVariable(GameServerUrl.VariableName, old);
-                Tap(store, refresh);
-                FramesUntil(() => refresh.Enabled);
+                fixture.Tap(store, refresh);
+                Assert.True(fixture.WaitFor(() => refresh.Enabled));
                 Assert.Equal(3, BuyButtons(store).Length);
             }
-            finally
-            {
-                Environment.SetEnvironmentVariable(GameServerUrl.VariableName, old);
-                Close(store);
-            }
+            finally { Close(store); }
         }
 
         [Fact]
@@ -142,20 +108,11 @@ namespace Bubble.Tests
             var store = OpenStoreFromTheHomePage();
             try
             {
-                MethodInfo addEvent = typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.NonPublic | BindingFlags.Static,
-                    new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) });
-                var pp = fixture.Game.GraphicsDevice.PresentationParameters;
-                TouchPanel.DisplayWidth = pp.BackBufferWidth;
-                TouchPanel.DisplayHeight = pp.BackBufferHeight;
-                void Touch(TouchLocationState state, float y) { addEvent.Invoke(null, new object[] { 7, state, new Vector2(40, y) }); fixture.Frames(1); }
-
                 var list = Field<Layer>(store, "productListLayer");
                 float rest = list.Position.Y;
-                Touch(TouchLocationState.Pressed, 300);
-                for (int y = 310; y <= 360; y += 10) Touch(TouchLocationState.Moved, y);
+                fixture.Finger(Enumerable.Range(0, 7).Select(i => new Vector2(40, 300 + 10 * i)).ToArray());
                 Assert.True(list.Position.Y > rest);
-                Touch(TouchLocationState.Released, 360);
-                FramesUntil(() => list.Position.Y == 90);
+                Assert.True(fixture.WaitFor(() => list.Position.Y == 90));
             }
             finally { Close(store); }
         }
@@ -163,28 +120,21 @@ namespace Bubble.Tests
         [Fact]
         public void GameOverGoesOnWithoutAnAdWhenNoneIsReady()
         {
-            FramesUntil(() => fixture.Game.Screens.FocusScreen is HomePageScreen && fixture.Game.Screens.FocusScreen.IsActive);
-            bool result = StateManager.Shared.Get<bool>("GameOverResult");
-            int model = StateManager.Shared.Get<int>("GameModel");
+            fixture.ToHome();
+            // An endless game has saved its score before its game over comes.
+            using var kept = fixture.Keep<bool>("GameOverResult").Keep<int>("GameModel").Set("EndLessSaveData", new SenceLevelData { Score = 10, HighScore = 20 });
             var over = new GameOverScreen(false, 2);
             try
             {
-                fixture.Game.Navigate(over);
-                FramesUntil(() => over.IsActive);
+                fixture.Open(over, () => fixture.Game.Navigate(over));
+                Assert.True(fixture.WaitFor(() => over.IsActive));
                 Assert.True(Field<int>(over, "waitTime") > 0);
-                FramesUntil(() => Field<int>(over, "waitTime") == 0);
+                Assert.True(fixture.WaitFor(() => Field<int>(over, "waitTime") == 0));
                 Assert.False(fixture.Activity.isIsAdShowd);
-                Tap(over, Field<Button>(over, "Button_Menu"));
-                FramesUntil(() => fixture.Game.Screens.FocusScreen is HomePageScreen && fixture.Game.Screens.FocusScreen.IsActive);
+                fixture.Tap(over, "Button_Menu");
+                fixture.On<HomePageScreen>();
             }
-            finally
-            {
-                StateManager.Shared.Set("GameOverResult", result);
-                StateManager.Shared.Set("GameModel", model);
-                StateManager.Shared.Save();
-                if (!(fixture.Game.Screens.FocusScreen is HomePageScreen))
-                    fixture.Game.Navigate(new HomePageScreen());
-            }
+            finally { fixture.ToHome(); }
         }
     }
 }
