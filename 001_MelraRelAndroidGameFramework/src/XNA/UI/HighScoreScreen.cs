@@ -1401,13 +1401,13 @@ namespace MelraRel.Android.GameFramework.XNA.UI
             // 当前游戏如果有多种模式，则获取所有游戏模式该用户的分数
             foreach (var gMode in (Context as AEGame).GameModes)
             {
-                Leaderboard.Current.GetMyScore(gMode.ModeName, OlineHighScoreScoreTimeScope.Day, GetCurrentUserRankOfDayComplete);
-                Leaderboard.Current.GetMyScore(gMode.ModeName, OlineHighScoreScoreTimeScope.Week, GetCurrentUserRankOfWeekComplete);
-                Leaderboard.Current.GetMyScore(gMode.ModeName, OlineHighScoreScoreTimeScope.All, GetCurrentUserRankOfAllComplete);
-
                 userRanks[OlineHighScoreScoreTimeScope.Day].Add(gMode.ModeName, null);
                 userRanks[OlineHighScoreScoreTimeScope.Week].Add(gMode.ModeName, null);
                 userRanks[OlineHighScoreScoreTimeScope.All].Add(gMode.ModeName, null);
+
+                Leaderboard.Current.GetMyScore(gMode.ModeName, OlineHighScoreScoreTimeScope.Day, GetCurrentUserRankOfDayComplete);
+                Leaderboard.Current.GetMyScore(gMode.ModeName, OlineHighScoreScoreTimeScope.Week, GetCurrentUserRankOfWeekComplete);
+                Leaderboard.Current.GetMyScore(gMode.ModeName, OlineHighScoreScoreTimeScope.All, GetCurrentUserRankOfAllComplete);
             }
         }
 
