@@ -156,30 +156,33 @@ namespace MelraRel.Android.GameFramework
 
 		public void Set<T>(string key, T value)
 		{
-			// Any change marks the key 1 and points it at the current version folder, so Save
-			// writes it there.
-			if (!cache.ContainsKey (key))
+			lock (MonitorOBJ)
 			{
-				cache[key] = value;
-				indexer[key] = 1;
-				paths [key] = Path.Combine(currentPath, key);
-			}
-			else
-			{
-				if (value == null)
+				// Any change marks the key 1 and points it at the current version folder, so Save
+				// writes it there.
+				if (!cache.ContainsKey (key))
 				{
-					if (cache[key] != null)
+					cache[key] = value;
+					indexer[key] = 1;
+					paths [key] = Path.Combine(currentPath, key);
+				}
+				else
+				{
+					if (value == null)
+					{
+						if (cache[key] != null)
+						{
+							cache[key] = value;
+							indexer[key] = 1;
+							paths [key] = Path.Combine(currentPath, key);
+						}
+					}
+					else if (!value.GetType().IsValueType && value.GetType() != typeof(string) || cache[key] != (object)value)
 					{
 						cache[key] = value;
 						indexer[key] = 1;
 						paths [key] = Path.Combine(currentPath, key);
 					}
-				}
-				else if (!value.GetType().IsValueType && value.GetType() != typeof(string) || cache[key] != (object)value)
-				{
-					cache[key] = value;
-					indexer[key] = 1;
-					paths [key] = Path.Combine(currentPath, key);
 				}
 			}
 		}
@@ -191,18 +194,21 @@ namespace MelraRel.Android.GameFramework
 
 		public void Remove(string key, bool onlyCache)
 		{
-			try
+			lock (MonitorOBJ)
 			{
-				cache.Remove(key);
-				if (!onlyCache)
+				try
 				{
-					// Marks the key for deletion even when it never existed; Save then removes its
-					// files and marks it -2.
-					indexer[key] = -1;
+					cache.Remove(key);
+					if (!onlyCache)
+					{
+						// Marks the key for deletion even when it never existed; Save then removes its
+						// files and marks it -2.
+						indexer[key] = -1;
+					}
 				}
-			}
-			catch (Exception ex)
-			{
+				catch (Exception ex)
+				{
+				}
 			}
 		}
 
@@ -233,7 +239,8 @@ namespace MelraRel.Android.GameFramework
 
 		public void Save()
 		{
-			// Locks on a shared static string, so all instances save one at a time.
+			// Locks on a shared static string, so all instances save one at a time, and no Set or
+			// Remove on another thread adds a key while the lists are read.
 			Monitor.Enter(MonitorOBJ);
 
 			try

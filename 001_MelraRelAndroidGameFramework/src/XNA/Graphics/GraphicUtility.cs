@@ -44,9 +44,6 @@ namespace MelraRel.Android.GameFramework.XNA.Graphics
         {
             Texture2D texture2D = null;
 
-            // Calls are serialised by locking a string; a different lock object is used here than
-            // in the byte-array overload.
-            System.Threading.Monitor.Enter(MonitorOBJ2);
 		    try {
                 texture2D = Texture2D.FromStream(graphics, stream);
 				Color[] data = new Color[texture2D.Width * texture2D.Height];
@@ -58,9 +55,6 @@ namespace MelraRel.Android.GameFramework.XNA.Graphics
 			}
 			catch(Exception)
 			{
-			}
-			finally {
-				System.Threading.Monitor.Exit(MonitorOBJ2);
 			}
 
             return texture2D;
