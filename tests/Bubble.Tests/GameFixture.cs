@@ -8,7 +8,6 @@ using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.Input;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
-using MelraRel.Android.GameFramework.XNA.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input.Touch;
 using Stubs.Server;
@@ -143,16 +142,11 @@ namespace Bubble.Tests
             }
         }
 
-        static readonly object textureLock = typeof(GraphicUtility).GetField("MonitorOBJ2", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-
-        /// <summary>Opens a screen (open pops it up or navigates to it), which loads textures on this thread, while no background
-        /// texture load holds GraphicUtility's lock: RecommendGameManager's loads hold it while their texture waits for this
-        /// thread, a deadlock otherwise. A screen whose set-up throws is taken off the stack again and the screens that it
-        /// was to replace stay, so that the tests after it find a usable game.</summary>
+        /// <summary>Opens a screen (open pops it up or navigates to it), which loads textures on this thread. A screen whose set-up
+        /// throws is taken off the stack again and the screens that it was to replace stay, so that the tests after it find a
+        /// usable game.</summary>
         public void Open(GameScreen s, Action open)
         {
-            bool held = false;
-            Assert.True(WaitFor(() => held || (held = Monitor.TryEnter(textureLock))));
             try { open(); }
             catch
             {
@@ -161,7 +155,6 @@ namespace Bubble.Tests
                     if (Field<GameScreen>(left, "nextScreen") == s) { Put(left, "nextScreen", null); Put(left, "navigatingFrom", false); }
                 throw;
             }
-            finally { Monitor.Exit(textureLock); }
         }
 
         public void Popup(GameScreen s) => Open(s, () => Game.Popup(s));
