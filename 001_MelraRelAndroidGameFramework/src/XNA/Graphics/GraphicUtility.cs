@@ -10,7 +10,6 @@ namespace MelraRel.Android.GameFramework.XNA.Graphics
 	public class GraphicUtility
 	{
         private static string MonitorOBJ = "AEGameGraphicUtilityControl";
-        private static string MonitorOBJ2 = "AEGameGraphicUtilityControl2";
 
 		/// <summary>
 		/// Relative paths open from the app package through TitleContainer; rooted paths open from
