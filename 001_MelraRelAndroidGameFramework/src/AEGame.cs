@@ -313,10 +313,20 @@ namespace MelraRel.Android.GameFramework
 		string MonitorOBJ = "AEGameGraphicsDeviceControl";
 		protected override bool BeginDraw()
 		{
-			// The lock taken here is released in EndDraw, so BeginDraw and EndDraw must stay
-			// paired on the same thread.
+			// The lock taken here is released in EndDraw when drawing begins, otherwise here, so
+			// BeginDraw and EndDraw must stay paired on the same thread.
 			Monitor.Enter(MonitorOBJ);
-			return base.BeginDraw();
+			bool began = false;
+			try
+			{
+				began = base.BeginDraw();
+			}
+			finally
+			{
+				if (!began)
+					Monitor.Exit(MonitorOBJ);
+			}
+			return began;
 		}
 
 		protected override void Draw(GameTime gameTime)
