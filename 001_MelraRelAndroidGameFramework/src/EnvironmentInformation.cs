@@ -57,7 +57,7 @@ namespace MelraRel.Android.GameFramework
 		public static string DeviceManufacturer {
 			get {
 				if (string.IsNullOrEmpty(deviceManufacturer)) {
-					deviceManufacturer = Build.Product;
+					deviceManufacturer = Build.Manufacturer;
 				}
 				return deviceManufacturer;
 			}

@@ -8,7 +8,7 @@ namespace Android.OS
     public static class Build
     {
         public static string Model => "Desktop";
-        public static string Product => Environment.OSVersion.Platform.ToString();
+        public static string Manufacturer => Environment.OSVersion.Platform.ToString();
 
         public static class VERSION
         {
