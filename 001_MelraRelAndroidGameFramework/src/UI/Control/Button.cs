@@ -168,9 +168,10 @@ namespace MelraRel.Android.GameFramework.UI.Control
 		public override void Draw(AESpriteBatch spriteBatch, TimeSpan elapsedTime, TimeSpan totalTime)
 		{
 			// Drawn only while Selected; otherwise the normal Background is used. The source
-			// rectangle is taken from Background, so BackgroundOn is expected to share its size.
+			// rectangle is taken from Background when it is set, else from BackgroundOn, so
+			// BackgroundOn is expected to share the size of Background.
 			if (this.Selected && this.BackgroundOn != null)
-				spriteBatch.Draw(this.BackgroundOn, this.PositionForIOS.ToRectangle((int)(width * scale), (int)(height * scale)), background.Bounds, Color.White * MathHelper.Clamp(Opacity, 0, 1), rotation, origin, SpriteEffects.None, 0);
+				spriteBatch.Draw(this.BackgroundOn, this.PositionForIOS.ToRectangle((int)(width * scale), (int)(height * scale)), (background ?? this.BackgroundOn).Bounds, Color.White * MathHelper.Clamp(Opacity, 0, 1), rotation, origin, SpriteEffects.None, 0);
 			else if (this.Background != null)
 				spriteBatch.Draw(this.Background, this.PositionForIOS.ToRectangle((int)(width * scale), (int)(height * scale)), background.Bounds, Color.White * MathHelper.Clamp(Opacity, 0, 1), rotation, origin, SpriteEffects.None, 0);
 
