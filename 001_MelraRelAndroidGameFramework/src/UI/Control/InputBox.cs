@@ -62,6 +62,7 @@ namespace MelraRel.Android.GameFramework.UI.Control
 		Vector2 textSize;
 		SpriteFont font;
 		Texture2D background;
+		Texture2D borderPoint;
 		string text;
 
 		private Microsoft.Xna.Framework.Color color = Color.Black;
@@ -332,8 +333,8 @@ namespace MelraRel.Android.GameFramework.UI.Control
 			if (borderWidth > 0)
 			{
 				// This builds a 1x1 white texture that is tinted to draw each border edge. It is
-				// created anew on every frame that has a border.
-				Texture2D tempPoint = ExtensionMethods.ToTexture2D(Microsoft.Xna.Framework.Color.White, spriteBatch.GraphicsDevice, 1, 1);
+				// created once and reused on later frames.
+				Texture2D tempPoint = borderPoint ?? (borderPoint = ExtensionMethods.ToTexture2D(Microsoft.Xna.Framework.Color.White, spriteBatch.GraphicsDevice, 1, 1));
 				spriteBatch.Draw(tempPoint, new Rectangle(Bounds.Left, Bounds.Top, 1, Bounds.Height), null, borderColor * MathHelper.Clamp(Opacity, 0f, 1f), rotation, origin, SpriteEffects.None, 0f);
 				spriteBatch.Draw(tempPoint, new Rectangle(Bounds.Left, Bounds.Top, Bounds.Width, 1), null, borderColor * MathHelper.Clamp(Opacity, 0f, 1f), rotation, origin, SpriteEffects.None, 0f);
 				spriteBatch.Draw(tempPoint, new Rectangle(Bounds.Left, Bounds.Bottom - 1, Bounds.Width, 1), null, borderColor * MathHelper.Clamp(Opacity, 0f, 1f), rotation, origin, SpriteEffects.None, 0f);
