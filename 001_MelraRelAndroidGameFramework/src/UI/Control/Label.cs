@@ -221,41 +221,41 @@ namespace MelraRel.Android.GameFramework.UI.Control
 			// drawing instead of throwing.
 			if (text != null && text.Length > 0 && font != null)
 			{
-				// The size left after padding. Right and Bottom alignments subtract only the text
-				// size from it, so they line up against the far padding edge.
+				// The size left after padding. Every alignment places the text inside it, offset by
+				// PaddingLeft and PaddingTop, so Right and Bottom line up against the far padding edge.
 				Vector2 panding = new Vector2(width - PaddingLeft - PaddingRight, height - PaddingTop - PaddingBottom);
 				Vector2 aim = Vector2.Zero;
 				switch (alignment)
 				{
 					case AlignmentType.Left:
-						aim = new Vector2(PaddingLeft, (panding.Y - textSize.Y) / 2f);
+						aim = new Vector2(PaddingLeft, PaddingTop + (panding.Y - textSize.Y) / 2f);
 						break;
 					case AlignmentType.Center:
-						aim = (panding - textSize) / 2f;
+						aim = new Vector2(PaddingLeft, PaddingTop) + (panding - textSize) / 2f;
 						break;
 					case AlignmentType.Right:
-						aim = new Vector2(panding.X - textSize.X, (panding.Y - textSize.Y) / 2f);
+						aim = new Vector2(PaddingLeft + panding.X - textSize.X, PaddingTop + (panding.Y - textSize.Y) / 2f);
 						break;
 					case AlignmentType.TopLeft:
 						aim = new Vector2(PaddingLeft, PaddingTop);
 						break;
 					case AlignmentType.TopMiddle:
-						aim = new Vector2((panding.X - textSize.X) / 2f, PaddingTop);
+						aim = new Vector2(PaddingLeft + (panding.X - textSize.X) / 2f, PaddingTop);
 						break;
 					case AlignmentType.TopRight:
-						aim = new Vector2(panding.X - textSize.X, PaddingTop);
+						aim = new Vector2(PaddingLeft + panding.X - textSize.X, PaddingTop);
 						break;
 					case AlignmentType.BottomLeft:
-						aim = new Vector2(PaddingLeft, panding.Y - textSize.Y);
+						aim = new Vector2(PaddingLeft, PaddingTop + panding.Y - textSize.Y);
 						break;
 					case AlignmentType.BottomMiddle:
-						aim = new Vector2((panding.X - textSize.X) / 2f, panding.Y - textSize.Y);
+						aim = new Vector2(PaddingLeft + (panding.X - textSize.X) / 2f, PaddingTop + panding.Y - textSize.Y);
 						break;
 					case AlignmentType.BottomRight:
-						aim = new Vector2(panding.X - textSize.X, panding.Y - textSize.Y);
+						aim = new Vector2(PaddingLeft + panding.X - textSize.X, PaddingTop + panding.Y - textSize.Y);
 						break;
 					default:
-						aim = (panding - textSize) / 2f;
+						aim = new Vector2(PaddingLeft, PaddingTop) + (panding - textSize) / 2f;
 						break;
 				}
 
