@@ -776,6 +776,8 @@ namespace MelraRel.Android.GameFramework.UI
             IInputable input = child as IInputable;
             if (input != null) inputableChildren.Remove(input);
 
+            if (child is Layer) layers.Remove(child as Layer);
+
             child.ZIndexChanged -= new EventHandler<ZIndexEventArgs>(child_ZIndexChanged);
             child.UnloadContent();
             child.Parent = null;
