@@ -332,7 +332,7 @@ namespace MelraRel.Android.GameFramework.UI
                 // Without a screen, the global screen matrix is used instead.
                 if (!ParentMatrixDisabled && Screen != null)
                 {
-                    return Screen.TransformMatrix * matrix;
+                    return matrix * Screen.TransformMatrix;
                 }
                 return matrix * AEGame.ScreenMatrix;
             }
