@@ -64,6 +64,19 @@ namespace Bubble.Tests
         }
 
         [Fact]
+        public void AnUpdateTheServerRefusesLeavesTheSignedInPlayerAsHeWas()
+        {
+            Leaderboard board = Leaderboard.Current;
+            Call(c => board.Initialize(c));
+            var me = board.GetUserInfo();
+            GameServiceResult refused = null;
+            Leaderboard.UserInfoUpdate(1, -1, board.HighScoreAppId, "no-such-device", "Nobody", r => refused = r);
+            Assert.True(fixture.WaitFor(() => refused != null), "no answer");
+            Assert.NotNull(refused.Error);
+            Assert.Equal((me.id, me.displayName), (board.GetUserInfo().id, board.GetUserInfo().displayName));
+        }
+
+        [Fact]
         public void HighScoreScreenOpenedByItsCallerShowsTheLocalList()
         {
             var game = fixture.Game;

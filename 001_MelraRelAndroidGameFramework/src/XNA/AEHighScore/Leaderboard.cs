@@ -210,17 +210,20 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
         {
             get
             {
-                // The empty case returns a new empty array rather than null, so callers can always
-                // enumerate the result.
-                if (taskQueue.Count > 0)
+                lock (taskQueue)
                 {
-                    // A snapshot of the pending operations. The queue may change right after this
-                    // returns, because responses remove their tasks from pool threads.
-                    return taskQueue.Values.Select(p => p.Operation).ToArray();
-                }
-                else
-                {
-                    return new GameServiceOperation[0];
+                    // The empty case returns a new empty array rather than null, so callers can always
+                    // enumerate the result.
+                    if (taskQueue.Count > 0)
+                    {
+                        // A snapshot of the pending operations. The queue may change right after this
+                        // returns, because responses remove their tasks from pool threads.
+                        return taskQueue.Values.Select(p => p.Operation).ToArray();
+                    }
+                    else
+                    {
+                        return new GameServiceOperation[0];
+                    }
                 }
             }
         }
@@ -752,7 +755,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                     // cut off the text form, so -125 is shown as 125 seconds.
                     if (mode.Order == Order.ASC)
                     {
-                        _score = score < 0 ? Convert.ToInt32(score.ToString().Substring(1, score.ToString().Length - 1)) : score;
+                        _score = score < 0 ? Convert.ToDouble(score.ToString().Substring(1, score.ToString().Length - 1)) : score;
                     }
                     else
                     {
@@ -806,7 +809,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
             };
             // The task is registered before sending, so DoingOperations already lists it while the
             // request is in flight.
-            taskQueue[task.Id] = task;
+            lock (taskQueue) { taskQueue[task.Id] = task; }
             // This is a static switch shared by every request. Each request sets it right before
             // Send, so calls issued from different threads can override each other's value.
             GameServiceRequest.IsNeedAddTime = false;
@@ -819,7 +822,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                     try
                     {
                         //解析    
-                        taskQueue.Remove(t.Id);
+                        lock (taskQueue) { taskQueue.Remove(t.Id); }
 
 
                         // A transport-level error is passed on as-is, without wrapping it in a
@@ -963,7 +966,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                 ,
                 Completed = completed
             };
-            taskQueue[task.Id] = task;
+            lock (taskQueue) { taskQueue[task.Id] = task; }
             GameServiceRequest.IsNeedAddTime = false;
             // The request goes to the test or the production address depending on isTestModel when
             // this line runs. Changing the flag afterwards does not affect a request already sent.
@@ -974,7 +977,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                     try
                     {
                         //解析    
-                        taskQueue.Remove(t.Id);
+                        lock (taskQueue) { taskQueue.Remove(t.Id); }
 
 
                         if (t.Error != null)
@@ -986,14 +989,14 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                         }
                         else
                         {
-                            // The parsed user is stored in the in-memory singleton state before
-                            // ERROR is checked, and it is not saved here. It reaches disk only
+                            // The parsed user is stored in the in-memory singleton state only when
+                            // ERROR is null, and it is not saved here. It reaches disk only
                             // when a later Save on stateManager_HS runs.
                             HighScoreUser result = JsonConvert.DeserializeObject<HighScoreUser>(t.Response);
-                            Leaderboard.Current.stateManager_HS.Set("HighScoreUser", result);
 
                             if (result.ERROR == null)
                             {
+                                Leaderboard.Current.stateManager_HS.Set("HighScoreUser", result);
                                 if (t.Completed != null)
                                 {
                                     t.Completed.Invoke(new GameServiceResult { State = result});
@@ -1038,7 +1041,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                 ,
                 Completed = completed
             };
-            taskQueue[task.Id] = task;
+            lock (taskQueue) { taskQueue[task.Id] = task; }
             GameServiceRequest.IsNeedAddTime = false;
             GameServiceRequest.Send(task, new Uri(UserLocationGetUri), args, (t) =>
             {
@@ -1047,7 +1050,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                     try
                     {
                         //解析    
-                        taskQueue.Remove(t.Id);
+                        lock (taskQueue) { taskQueue.Remove(t.Id); }
 
 
                         if (t.Error != null)
@@ -1142,7 +1145,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
             // The score is converted according to the declared type, not the runtime type. An int
             // submitted as Float is sent as a float's text, and a float submitted as Int is
             // rounded by Convert.ToInt32 (2.5 becomes 2, 3.5 becomes 4).
-            object _score = (type == OlineHighScoreScoreType.Int ? Convert.ToInt32(score) : Convert.ToSingle(score)).ToString();
+            object _score = type == OlineHighScoreScoreType.Int ? Convert.ToInt32(score).ToString() : Convert.ToSingle(score).ToString();
 
 
 
@@ -1158,7 +1161,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                 ,
                 Completed = completed
             };
-            taskQueue[task.Id] = task;
+            lock (taskQueue) { taskQueue[task.Id] = task; }
             GameServiceRequest.IsNeedAddTime = false;
             // This is the only request in the class that passes the HTTP method explicitly, as
             // GET, so the score travels in the query string.
@@ -1169,7 +1172,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                     try
                     {
                         //解析    
-                        taskQueue.Remove(t.Id);
+                        lock (taskQueue) { taskQueue.Remove(t.Id); }
 
 
                         if (t.Error != null)
@@ -1241,7 +1244,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                 ,
                 Completed = completed
             };
-            taskQueue[task.Id] = task;
+            lock (taskQueue) { taskQueue[task.Id] = task; }
             GameServiceRequest.IsNeedAddTime = false;
             GameServiceRequest.Send(task, new Uri(UserDayScoreGetUri), args, (t) =>
             {
@@ -1250,7 +1253,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                     try
                     {
                         //解析    
-                        taskQueue.Remove(t.Id);
+                        lock (taskQueue) { taskQueue.Remove(t.Id); }
 
 
                         if (t.Error != null)
@@ -1316,7 +1319,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                 ,
                 Completed = completed
             };
-            taskQueue[task.Id] = task;
+            lock (taskQueue) { taskQueue[task.Id] = task; }
             GameServiceRequest.IsNeedAddTime = false;
             GameServiceRequest.Send(task, new Uri(UserWeeklyScoreGetUri), args, (t) =>
             {
@@ -1325,7 +1328,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                     try
                     {
                         //解析    
-                        taskQueue.Remove(t.Id);
+                        lock (taskQueue) { taskQueue.Remove(t.Id); }
 
 
                         if (t.Error != null)
@@ -1391,7 +1394,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                 ,
                 Completed = completed
             };
-            taskQueue[task.Id] = task;
+            lock (taskQueue) { taskQueue[task.Id] = task; }
             GameServiceRequest.IsNeedAddTime = false;
             GameServiceRequest.Send(task, new Uri(UserAllScoreGetUri), args, (t) =>
             {
@@ -1400,7 +1403,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                     try
                     {
                         //解析    
-                        taskQueue.Remove(t.Id);
+                        lock (taskQueue) { taskQueue.Remove(t.Id); }
 
 
                         if (t.Error != null)
@@ -1467,7 +1470,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                 ,
                 Completed = completed
             };
-            taskQueue[task.Id] = task;
+            lock (taskQueue) { taskQueue[task.Id] = task; }
             GameServiceRequest.IsNeedAddTime = false;
             GameServiceRequest.Send(task, new Uri(UserMy24HourScoreRankingGetUri), args, (t) =>
             {
@@ -1476,7 +1479,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                     try
                     {
                         //解析    
-                        taskQueue.Remove(t.Id);
+                        lock (taskQueue) { taskQueue.Remove(t.Id); }
 
 
                         if (t.Error != null)
@@ -1540,7 +1543,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                 ,
                 Completed = completed
             };
-            taskQueue[task.Id] = task;
+            lock (taskQueue) { taskQueue[task.Id] = task; }
             GameServiceRequest.IsNeedAddTime = false;
             GameServiceRequest.Send(task, new Uri(UserMyAllScoreRankingGetUri), args, (t) =>
             {
@@ -1549,7 +1552,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                     try
                     {
                         //解析    
-                        taskQueue.Remove(t.Id);
+                        lock (taskQueue) { taskQueue.Remove(t.Id); }
 
 
                         if (t.Error != null)
@@ -1611,7 +1614,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                 ,
                 Completed = completed
             };
-            taskQueue[task.Id] = task;
+            lock (taskQueue) { taskQueue[task.Id] = task; }
             GameServiceRequest.IsNeedAddTime = false;
             GameServiceRequest.Send(task, new Uri(UserMyScoreRankingOfDayGetUri), args, (t) =>
             {
@@ -1620,7 +1623,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                     try
                     {
                         //解析    
-                        taskQueue.Remove(t.Id);
+                        lock (taskQueue) { taskQueue.Remove(t.Id); }
 
 
                         if (t.Error != null)
@@ -1685,7 +1688,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                 ,
                 Completed = completed
             };
-            taskQueue[task.Id] = task;
+            lock (taskQueue) { taskQueue[task.Id] = task; }
             GameServiceRequest.IsNeedAddTime = false;
             GameServiceRequest.Send(task, new Uri(UserMyScoreRankingOfWeekGetUri), args, (t) =>
             {
@@ -1694,7 +1697,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                     try
                     {
                         //解析    
-                        taskQueue.Remove(t.Id);
+                        lock (taskQueue) { taskQueue.Remove(t.Id); }
 
 
                         if (t.Error != null)
@@ -1757,7 +1760,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                 ,
                 Completed = completed
             };
-            taskQueue[task.Id] = task;
+            lock (taskQueue) { taskQueue[task.Id] = task; }
             GameServiceRequest.IsNeedAddTime = false;
             GameServiceRequest.Send(task, new Uri(UserMyScoreRankingOfAllGetUri), args, (t) =>
             {
@@ -1766,7 +1769,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
                     try
                     {
                         //解析    
-                        taskQueue.Remove(t.Id);
+                        lock (taskQueue) { taskQueue.Remove(t.Id); }
 
 
                         if (t.Error != null)
