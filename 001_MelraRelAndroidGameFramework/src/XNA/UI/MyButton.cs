@@ -12,7 +12,7 @@ namespace MelraRel.Android.GameFramework.XNA.UI
         {
             this.back = back;
             this.backOn = backOn;
-            this.Texture = backOn;
+            this.Texture = back;
             CurrentFrame = new Point(0, 0);
             SheetSize = new Point(1, 1);
             FrameSize = new Point(Texture.Width / SheetSize.X, Texture.Height / SheetSize.Y);
