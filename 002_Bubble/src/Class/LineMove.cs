@@ -82,6 +82,7 @@ namespace Bubble.Class
                         if (changeStepTime > 0.5f)
                         {
                             t = 0;
+                            changeStepTime = 0;
                             step++;
                             isStep2 = true;
                         }
