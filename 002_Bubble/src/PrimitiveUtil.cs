@@ -167,15 +167,23 @@ namespace Bubble
 			return List;
 		}
 		
+		private static BasicEffect basicEffect;
+
 		/// <summary>
 		/// Ensures the default graphics objecst are properly initialized
 		/// </summary>
 		/// <param name="gd">GraphicsDevice refernce</param>
 		private static void EnsureInitialization(GraphicsDevice gd)
 		{
-			// A new effect is built on every draw call, with an orthographic projection that maps
+			// One effect is kept per graphics device, with an orthographic projection that maps
 			// pixel coordinates to the viewport, with y growing downward.
-			BasicEffect be = new BasicEffect(gd);
+			if (basicEffect == null || basicEffect.IsDisposed || basicEffect.GraphicsDevice != gd)
+			{
+				if (basicEffect != null)
+					basicEffect.Dispose();
+				basicEffect = new BasicEffect(gd);
+			}
+			BasicEffect be = basicEffect;
 
 			be.Projection = Microsoft.Xna.Framework.Matrix.CreateOrthographicOffCenter(
 				   0, gd.Viewport.Width, gd.Viewport.Height, 0, 0, 1);
