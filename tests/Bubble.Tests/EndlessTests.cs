@@ -104,6 +104,24 @@ namespace Bubble.Tests
         }
 
         [Fact]
+        public void AShotStoppedAtTheTopTakesTheNearestFreeCellAndLeavesTheTakenOnes()
+        {
+            // Between two taken cells the search once went back and forth for ever; at the edge it overwrote a bubble.
+            foreach (var (taken, x, free) in new[] { (new[] { 3, 4 }, 45 + 3.6f * 44, 5), (new[] { 0, 1 }, 45f, 2) })
+            {
+                var eg = new EndlessGameScreen();
+                var grid = Enumerable.Range(0, eg.GRID_Y_SIZE).Select(_ => new EndBubbleSprite[eg.GRID_X_SIZE]).ToArray();
+                foreach (int c in taken) grid[0][c] = new EndBubbleSprite(null, BubbleKind.Red, 0, c);
+                Put(eg, "ExsitBubble", grid); Put(eg, "BubbleLayer", new Layer()); Put(eg, "MaskLayer", new Layer());
+                Put(eg, "checkBubble", new BubbleSprite(null, BubbleKind.Bomb, 0, 0) { Position = new Vector2(x, 40) });
+                var add = typeof(EndlessGameScreen).GetMethod("AddLeaveBubble", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.True(System.Threading.Tasks.Task.Run(() => add.Invoke(eg, null)).Wait(TimeSpan.FromSeconds(10)), "no cell found");
+                Assert.Equal(BubbleKind.Bomb, grid[0][free]?.kind);   // a bomb stays off the layer, so no art is loaded
+                Assert.All(taken, c => Assert.Equal(BubbleKind.Red, grid[0][c].kind));
+            }
+        }
+
+        [Fact]
         public void TheHighScoreOnlyRises()
         {
             var eg = new EndlessGameScreen();

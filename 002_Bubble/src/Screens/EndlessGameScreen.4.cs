@@ -633,16 +633,28 @@ namespace Bubble.Screens
             this.MaskLayer.RemoveChild(checkBubble);
             CheckList.Clear();
             setAngle = false;
-            // While the chosen cell is taken, the search steps one column toward whichever
-            // neighbour centre is closer to the bubble. It stops stepping at the first or last
-            // column.
-            while (ExsitBubble[0][X] != null)
+            // While the chosen cell is taken, the search looks one column further out on both
+            // sides and takes a free column, preferring the one whose centre is closer to the
+            // bubble.
+            int startX = X;
+            for (int step = 1; ExsitBubble[0][X] != null && step < GRID_X_SIZE; step++)
             {
-                if (X < 1 || X >= GRID_X_SIZE - 1)
+                int left = startX - step;
+                int right = startX + step;
+                bool leftFree = left >= 0 && ExsitBubble[0][left] == null;
+                bool rightFree = right < GRID_X_SIZE && ExsitBubble[0][right] == null;
+                if (leftFree && rightFree)
                 {
-                    break;
+                    X = MathHelper.Distance(45 + right * (44 + offset), checkBubble.Position.X) > MathHelper.Distance(45 + left * (44 + offset), checkBubble.Position.X) ? left : right;
                 }
-                X = MathHelper.Distance(45 + (X + 1) * (44 + offset), checkBubble.Position.X) > MathHelper.Distance(45 + (X - 1) * (44 + offset), checkBubble.Position.X) ? X - 1 : X + 1;
+                else if (leftFree)
+                {
+                    X = left;
+                }
+                else if (rightFree)
+                {
+                    X = right;
+                }
             }
             // The placed bubble is a new EndBubbleSprite built from the kind of the flying bubble,
             // with row 0 and column X.
