@@ -450,7 +450,7 @@ namespace Bubble.Screens
                                     BubbleLayer.AddChild(ExsitBubble[collisionBubbleSprite.newGridX + 1][collisionBubbleSprite.gridY]);
                                     newBubble = ExsitBubble[collisionBubbleSprite.newGridX + 1][collisionBubbleSprite.gridY];
                                 }
-                                else if (collisionBubbleSprite.gridY < GRID_X_SIZE - 1)
+                                else if (ExsitBubble[collisionBubbleSprite.newGridX][collisionBubbleSprite.gridY + 1] == null)
                                 {
                                     if (ExsitBubble[collisionBubbleSprite.newGridX][collisionBubbleSprite.gridY + 1] == null)
                                     {
