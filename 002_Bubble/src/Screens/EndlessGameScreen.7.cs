@@ -74,7 +74,7 @@ namespace Bubble.Screens
             // The first index is newGridX and is bounded by GRID_Y_SIZE. The second index is gridY
             // and is bounded by GRID_X_SIZE. Each branch below only adds offsets that stay inside
             // both bounds for its case.
-            if(bombSprite.newGridX>0 && bombSprite.newGridX < GRID_Y_SIZE)
+            if(bombSprite.newGridX>0 && bombSprite.newGridX < GRID_Y_SIZE - 1)
             {
                 if(bombSprite.gridY>0 && bombSprite.gridY <GRID_X_SIZE)
                 {
@@ -173,10 +173,8 @@ namespace Bubble.Screens
                         else
                         {
                             exsitList.Add(ExsitBubble[gridx-1][gridy]);
-                            exsitList.Add(ExsitBubble[gridx-1][gridy+1]);
                             exsitList.Add(ExsitBubble[gridx][gridy-1]);
                             exsitList.Add(ExsitBubble[gridx+1][gridy]);
-                            exsitList.Add(ExsitBubble[gridx+1][gridy+1]);
 
                             if (bombSprite.newGridX > 1) {
                                 exsitList.Add(ExsitBubble[gridx-2][gridy-1]);
