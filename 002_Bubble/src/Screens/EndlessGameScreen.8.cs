@@ -1319,7 +1319,7 @@ namespace Bubble.Screens
                         if (newBubble.newGridX >= 2)
                         {
                             //yyy
-                            if (ExsitBubble[newBubble.newGridX - 1][newBubble.gridY] != null || ExsitBubble[newBubble.newGridX - 1][newBubble.gridY + 1] != null)
+                            if (ExsitBubble[newBubble.newGridX - 1][newBubble.gridY] != null || ((newBubble.gridY <= GRID_X_SIZE - 2) && ExsitBubble[newBubble.newGridX - 1][newBubble.gridY + 1] != null))
                             {
 
                                 if (ExsitBubble[newBubble.newGridX - 2][newBubble.gridY] != null && ExsitBubble[newBubble.newGridX - 2][newBubble.gridY].state != BubbleState.Breth)
