@@ -361,7 +361,7 @@ namespace Bubble.Screens
                     GetMoneyLabel.Text = saveData.GetCoin.ToString();
                 }
 
-                setStarNum = saveData.StarNum;
+                setStarNum = count;
 
                 // Both flag arrays have one entry per earned star. Update walks them up to
                 // setStarNum and indexes getStar with the same bound, so StarNum must be between 0
