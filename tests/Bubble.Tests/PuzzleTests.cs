@@ -372,6 +372,23 @@ namespace Bubble.Tests
         }
 
         [Fact]
+        public void AShotStoppedAtTheTopTakesTheNearestFreeCellAndLeavesTheTakenOnes()
+        {
+            // Between two taken cells the search once went back and forth for ever; at the edge it overwrote a bubble.
+            foreach (var (row, x, free) in new[] { ("...RR", 45 + 3.6f * 44, 5), ("RR", 45f, 2) })
+            {
+                var lg = BareLevel(row);
+                Put(lg, "BubbleLayer", new Layer()); Put(lg, "MaskLayer", new Layer());
+                Put(lg, "checkBubble", new BubbleSprite(null, BubbleKind.Bomb, 0, 0) { Position = new Vector2(x, 40) });
+                var top = Field<BubbleSprite[][]>(lg, "ExsitBubble")[0];
+                var taken = top.Where(b => b != null).ToArray();
+                Assert.True(System.Threading.Tasks.Task.Run(() => Call(lg, "AddLeaveBubble")).Wait(TimeSpan.FromSeconds(10)), "no cell found");
+                Assert.Equal(BubbleKind.Bomb, top[free]?.kind);   // a bomb stays off the layer, so no art is loaded
+                Assert.All(taken, b => Assert.Contains(b, top));
+            }
+        }
+
+        [Fact]
         public void StarsComeFromTheScoreAgainstTheTargetAndOnlyABetterResultPays()
         {
             kept.Set("Farm_Level", 3).Set("Farm_TotalStarNum", 10).Set("GetMoney", 0); Sm.Remove("Farm_Level3");

@@ -121,22 +121,23 @@ namespace Bubble.Screens
             // CheckList is emptied before each new placement.
             CheckList.Clear();
 
-            // If the nearest top-row cell is taken, this moves to whichever neighbour column is
-            // closer. Columns 0 and 9 and above stop the search, and the occupied cell is then
-            // overwritten. The loop can also bounce between two taken cells without ending.
+            // If the nearest top-row cell is taken, this moves to the closest column not yet
+            // tried. Only when every top-row cell is taken is the occupied cell overwritten.
             while (ExsitBubble[0][box_index] != null)
             {
-                // The upper bound 9 ties this correction to a grid of 10 columns. The left and
-                // right probes stay in range only when GRID_X_SIZE is at least 10.
-                if (box_index >= 1 && box_index < 9)
+                //判斷要修正到左邊格子或是右邊格子
+                arr[box_index] = float.MaxValue;
+                short next_index = -1;
+                for (int k = 0; k < arr.Length; k++)
                 {
-                    //判斷要修正到左邊格子或是右邊格子
-                    box_index = MathHelper.Distance(45 + ((box_index + 1) * (44 + offset)), checkBubble.Position.X) > MathHelper.Distance(45 + ((box_index - 1) * (44 + offset)), checkBubble.Position.X) ? (short)(box_index - 1) : (short)(box_index + 1);
+                    if (arr[k] != float.MaxValue && (next_index == -1 || arr[k] < arr[next_index]))
+                        next_index = (short)k;
                 }
-                else
+                if (next_index == -1)
                 {
                     break;
                 }
+                box_index = next_index;
             }
 
             ExsitBubble[0][box_index] = new BubbleSprite(contentManager, checkBubble.kind, 0, box_index);
