@@ -246,7 +246,7 @@ namespace Bubble.Screens
                 }
                 else
                 {
-                    if (!neighbors.Contains(ExsitBubble[gridX - 1][gridY - 1]))
+                    if (!neighbors.Contains(ExsitBubble[gridX - 1][gridY + 1]))
                     {
                         neighbors.Add(ExsitBubble[gridX - 1][gridY + 1]);
                         if (num >= 1)
@@ -254,7 +254,7 @@ namespace Bubble.Screens
                             GetNeighPos(gridX - 1, gridY + 1, num - 1);
                         }
                     }
-                    if (!neighbors.Contains(ExsitBubble[gridX + 1][gridY - 1]))
+                    if (!neighbors.Contains(ExsitBubble[gridX + 1][gridY + 1]))
                     {
                         neighbors.Add(ExsitBubble[gridX + 1][gridY + 1]);
                         if (num >= 1)
