@@ -419,8 +419,6 @@ namespace Bubble.Screens
 					{
 						if (collisionBubbleSprite.gridX < 29)
 						{
-							// For gridY below GRID_X_SIZE - 1 the branches at gridY > 0 below are
-							// never reached, because the check above is the same.
 							if (collisionBubbleSprite.gridY < GRID_X_SIZE - 1)
 							{
 								if (ExsitBubble[collisionBubbleSprite.gridX + 1][collisionBubbleSprite.gridY] == null)
@@ -430,7 +428,7 @@ namespace Bubble.Screens
 									BubbleLayer.AddChild(ExsitBubble[collisionBubbleSprite.gridX + 1][collisionBubbleSprite.gridY]);
 									newBubble = new BubbleSprite(contentManager, checkBubble.kind, collisionBubbleSprite.gridX + 1, collisionBubbleSprite.gridY);
 								}
-								else if (collisionBubbleSprite.gridY < GRID_X_SIZE - 1)
+								else if (ExsitBubble[collisionBubbleSprite.gridX][collisionBubbleSprite.gridY + 1] == null)
 								{
 									if (ExsitBubble[collisionBubbleSprite.gridX][collisionBubbleSprite.gridY + 1] == null)
 									{
