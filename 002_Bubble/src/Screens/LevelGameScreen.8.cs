@@ -59,7 +59,7 @@ namespace Bubble.Screens
       int gridX = bombSprite.gridX;
       int gridY = bombSprite.gridY;
 
-      if (bombSprite.gridX > 0 && bombSprite.gridX < GRID_Y_SIZE)
+      if (bombSprite.gridX > 0 && bombSprite.gridX < GRID_Y_SIZE - 1)
       {
         if (bombSprite.gridY > 0 && bombSprite.gridY < GRID_X_SIZE)
         {
