@@ -436,6 +436,23 @@ namespace Bubble.Tests
         }
 
         [Fact]
+        public void ASaveMeRetriedOnTheReturnFromAFailurePaysOnceAndUsesUpTheReturn()
+        {
+            kept.Set("GetMoney", 250);
+            var bank = Game.variableBank;
+            var (times, back) = (bank.useSaveTime, bank.failedBack);
+            kept.Then(() => { bank.useSaveTime = times; bank.failedBack = back; });
+            bank.useSaveTime = 1;
+            bank.failedBack = true;   // as the return to the level after buying coins leaves it
+            var home = fixture.On<HomePageScreen>();
+            var saveMe = new TipsScreen();
+            fixture.Open(saveMe, () => home.Popup(saveMe, new NavigationParameter("tipsIndex", -4)));
+            fixture.On<HomePageScreen>();
+            Assert.Equal((150, 2), (Sm.Get<int>("GetMoney"), bank.useSaveTime));
+            Assert.False(bank.failedBack);
+        }
+
+        [Fact]
         public void ASceneOpensWithHundredTwentyStarsInTheOneBefore()
         {
             kept.Set("Island_TotalStarNum", 0).Set("Farm_CoinUnlock", false).Set("Island_CoinUnlock", false).Set("YanShi_CoinUnlock", false).Set("Sea_CoinUnlock", false);

@@ -672,9 +672,11 @@ namespace Bubble.Screens
                     (Context as BubbleGame).variableBank.hasDeactivated = false;
                 }
                 // A failedBack flag on the -4 dialog retries the continue, which either pays or
-                // reopens the -5 dialog.
+                // reopens the -5 dialog. The flag is used up here, so the level's next start is a
+                // fresh one.
                 if ((Context as BubbleGame).variableBank.failedBack && tipsIndex == -4)
                 {
+                    (Context as BubbleGame).variableBank.failedBack = false;
                     SaveMeButton_Released(this, TouchEventArgs.Empty);
                 }
             }
