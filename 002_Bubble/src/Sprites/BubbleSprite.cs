@@ -595,7 +595,7 @@ namespace Bubble.Sprites
                     Texture = content.Load<Texture2D>("Textures\\Bubble\\bubbles_8");
                     break;
                 case BubbleKind.Purple:
-                    Texture = content.Load<Texture2D>("Textures\\Bubble\\bubbles_2");
+                    Texture = content.Load<Texture2D>("Textures\\Bubble\\bubbles_3");
                     break;
                 case BubbleKind.Orange:
                     Texture = content.Load<Texture2D>("Textures\\Bubble\\bubbles_5");
