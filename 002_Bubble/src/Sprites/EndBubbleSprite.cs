@@ -343,7 +343,7 @@ namespace Bubble.Sprites
                 case BubbleKind.Dark: Texture = content.Load<Texture2D>(@"Textures\Bubble\bubbles_1"); break;
                 case BubbleKind.Blue: Texture = content.Load<Texture2D>(@"Textures\Bubble\bubbles_4"); break;
                 case BubbleKind.Green: Texture = content.Load<Texture2D>(@"Textures\Bubble\bubbles_8"); break;
-                case BubbleKind.Purple: Texture = content.Load<Texture2D>(@"Textures\Bubble\bubbles_2"); break;
+                case BubbleKind.Purple: Texture = content.Load<Texture2D>(@"Textures\Bubble\bubbles_3"); break;
                 case BubbleKind.Orange: Texture = content.Load<Texture2D>(@"Textures\Bubble\bubbles_5"); break;
             }
         }
