@@ -1,11 +1,11 @@
 #!/usr/bin/env python3
 """Writes the blank stand-in content: flat translucent PNG textures, silent sounds, the level and
-effect XML of 002_Bubble, and the framework's .resx files with their payloads. Run from the repo
+effect XML of Bubble, and the framework's .resx files with their payloads. Run from the repo
 root. Fonts (*.xnb) were built once with dotnet-mgcb 3.8.3 from DejaVu Sans and are only copied;
 a song's silent .ogg comes from sox if it is missing."""
 import os, random, struct, subprocess, zlib
 
-C, R = '002_Bubble/Content/', '001_MelraRelAndroidGameFramework/src/XNA/'
+C, R = 'Bubble/Content/', 'MelraRel.Android.GameFramework/src/XNA/'
 # Textures: "folder[=WxH]: name[=WxH] ..."; a trailing + also makes name_chn; else the folder's size, else 64x64.
 TEX = """
 Textures: ElectricPoint1=16x16 ElectricPoint2=16x16 ElectricPoint3=16x16 bow_1=108x100 bow_2=108x100 btn_back btn_back_on
@@ -142,7 +142,7 @@ def textures():
             for n in ([name[:-1], name[:-1] + '_chn'] if name.endswith('+') else [name]):
                 write(f'{C}{folder}/{n}.png', png(w, h, colour(folder, n)))
     for n, (w, h) in (('luckyfishing', (96, 96)), ('luckyfishing346x200', (346, 200))):
-        write(f'002_Bubble/Recommend/{n}.png', png(w, h, colour('Recommend')))
+        write(f'Bubble/Recommend/{n}.png', png(w, h, colour('Recommend')))
 
 
 def sounds():
