@@ -89,7 +89,7 @@ namespace Bubble.Class
                         else
                         {
                             t = 1;
-                            OKKKK = true;
+                            hasHeldAtEnd = true;
                         }
                     }
                 }
@@ -98,7 +98,7 @@ namespace Bubble.Class
             return mr;
         }
         public bool isStep2;
-        public bool OKKKK;
+        public bool hasHeldAtEnd;
         private float changeStepTime = 0;
         /// <summary>
         /// Linear blend: a = (0,0), b = (10,20), prop = 0.25 gives (2.5,5).
