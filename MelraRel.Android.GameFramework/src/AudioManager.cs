@@ -918,13 +918,15 @@ namespace MelraRel.Android.GameFramework
             foreach (string key in _keys)
             {
                 // Counted music is cleared as well, so a stopped counted play never fires its
-                // callback.
+                // callback, and leaves the pool, so ResumeMusic does not start it again uncounted.
                 musicInstancePool[key].Stop();
                 if (musicInstancePlayedDuration.ContainsKey(key))
                 {
                     musicInstancePlayDuration.Remove(key);
                     musicInstancePlayedDuration.Remove(key);
                     musicInstancePlayEndCallback.Remove(key);
+                    musicInstancePool.Remove(key);
+                    musicInstanceWeight.Remove(key);
                 }
                 musicLatestPlayTime[key] = 0;
             }
@@ -942,6 +944,10 @@ namespace MelraRel.Android.GameFramework
             if (musicInstancePool.ContainsKey(key))
             {
                 musicInstancePool[key].Stop();
+                // Music stopped on purpose, or at the end of its count, leaves the pool, so
+                // ResumeMusic does not start it again.
+                musicInstancePool.Remove(key);
+                musicInstanceWeight.Remove(key);
             }
             if (musicInstancePlayedDuration.ContainsKey(key))
             {

@@ -133,7 +133,8 @@ namespace MelraRel.Android.GameFramework
 					using (var isf = IsolatedStorageFile.GetUserStoreForApplication())
 					{
 						var newPath = Path.Combine(currentPath, key);
-						isf.CopyFile(paths[key], newPath);
+						// Stored names use backslashes, as in WriteToIsolatedStorage.
+						isf.CopyFile(paths[key].Replace("/", @"\"), newPath.Replace("/", @"\"));
 						indexer[key] = 0;
 						paths[key] = newPath;
 					}
@@ -340,8 +341,9 @@ namespace MelraRel.Android.GameFramework
 			using (var isf = IsolatedStorageFile.GetUserStoreForApplication())
 			{
 				var directories = isf.GetDirectoryNames(Path.Combine(ROOT_DIRECTORY, "*"));
-				// Sorts by plain string order, so "10.0" comes before "9.0".
-				return directories.Where ((d) => d != Version).OrderByDescending ((p) => p).ToArray ();
+				// Newest version first, by version number ("10.0" before "9.0"); a folder name that is
+				// no version number comes after them, in descending string order.
+				return directories.Where ((d) => d != Version).OrderByDescending ((p) => System.Version.TryParse(p, out var v) ? v : null).ThenByDescending ((p) => p).ToArray ();
 			}
 		}
 

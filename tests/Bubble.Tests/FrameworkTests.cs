@@ -207,7 +207,65 @@ namespace Bubble.Tests
             Assert.True(mover.DetectCollision(wall));
         }
 
-        sealed class FrameStrip : DynamicSprite { }
+        [Fact]
+        public void PreciseCollisionPixelsFollowTheTextureAndGoWithIt()
+        {
+            using var texture = new Texture2D(fixture.Game.GraphicsDevice, 3, 2);
+            var sprite = new SingleAutomaticSprite(true) { Texture = texture };
+            var strip = new FrameStrip(true) { Texture = texture };
+            Assert.Equal((6, 6), (sprite.TextureData.Length, strip.TextureData.Length));
+            sprite.Texture = null;
+            strip.Texture = null;
+            Assert.Equal((null, null), (sprite.TextureData, strip.TextureData));
+        }
+
+        sealed class Stage : GameScreen { }
+
+        [Fact]
+        public void ALayerInALayerIsTouchedWhereItStandsOnAMovedScreen()
+        {
+            var stage = new Stage { TransformMatrix = Matrix.CreateTranslation(0, 100, 0) };
+            var outer = new Layer { Width = 480, Height = 800 };
+            var inner = new Layer { Width = 480, Height = 100, Inputable = true };
+            stage.AddLayer(outer);
+            outer.AddChild(inner);
+            int pressed = 0;
+            inner.Pressed += (s, e) => pressed++;
+            outer.CheckInput(new Vector2(10, 150), InputType.Pressed, 1, out _);   // 50 down on the screen
+            Assert.Equal(1, pressed);
+        }
+
+        [Fact]
+        public void ResumeMusicStartsNoMusicThatWasStoppedOrHasPlayedItsCount()
+        {
+            var audio = AudioManager.Current;
+            bool music = audio.IsPlayMusic;
+            var tenth = new SoundEffect(new byte[4410], 22050, AudioChannels.Mono);
+            try
+            {
+                audio.IsPlayMusic = true;
+                audio.AddMusic("test_counted", tenth);
+                audio.AddMusic("test_stopped", tenth);
+                audio.PlayMusic("test_counted", 1, null);
+                audio.PlayMusic("test_stopped", true);
+                audio.StopMusic("test_stopped");
+                Assert.True(fixture.WaitFor(() => audio.GetMusicState("test_counted") == SoundState.Stopped, 100));
+                audio.ResumeMusic();
+                Assert.Equal((SoundState.Stopped, SoundState.Stopped), (audio.GetMusicState("test_counted"), audio.GetMusicState("test_stopped")));
+            }
+            finally
+            {
+                audio.RemoveMusic("test_counted");
+                audio.RemoveMusic("test_stopped");
+                audio.IsPlayMusic = music;
+            }
+        }
+
+        sealed class FrameStrip : DynamicSprite
+        {
+            public FrameStrip() { }
+            public FrameStrip(bool preciseCollision) : base(preciseCollision) { }
+        }
 
         [Fact]
         public void DynamicSpriteStepsOneFramePerThirtiethOfASecond()

@@ -7,7 +7,9 @@ namespace Bubble.Tests
     [Collection("game")]
     public class StateManagerTests
     {
-        public StateManagerTests(GameFixture fixture) { }
+        readonly GameFixture fixture;
+
+        public StateManagerTests(GameFixture fixture) { this.fixture = fixture; }
 
         [Fact]
         public void ValueWrittenIsReadBackByNewStateManagerOverTheSameStore()
@@ -35,6 +37,31 @@ namespace Bubble.Tests
             first.Save();
 
             Assert.False(new StateManager(root).Contains("TipsIndex"));
+        }
+
+        [Fact]
+        public void AnUpdatedAppReadsEachKeyFromTheNewestVersionThatHasIt()
+        {
+            string root = "test_" + Guid.NewGuid().ToString("N");
+            var packages = fixture.Activity.PackageManager;
+            string own = packages.OwnVersionName;
+            try
+            {
+                foreach (var (version, money) in new[] { ("9.0", 9), ("10.0", 10) })
+                {
+                    packages.OwnVersionName = version;
+                    var old = new StateManager(root);
+                    old.Set("GetMoney", money);
+                    if (money == 9) old.Set("Score", 9);
+                    old.Save();
+                }
+                packages.OwnVersionName = "11.0";
+                var updated = new StateManager(root);
+                Assert.Equal((10, 9), (updated.Get<int>("GetMoney"), updated.Get<int>("Score")));
+                updated.Clear();
+                updated.Save();
+            }
+            finally { packages.OwnVersionName = own; }
         }
     }
 }

@@ -34,8 +34,10 @@ namespace MelraRel.Android.GameFramework.Sprite
                     texture = value;
 
                     // Pixel data is copied only when precise collision was chosen at construction,
-                    // and on every texture change, so TextureData stays in step with Texture.
-                    if (preciseCollision)
+                    // and on every texture change, so TextureData stays in step with Texture (null
+                    // with it).
+                    textureData = null;
+                    if (preciseCollision && texture != null)
                     {
                         textureData = new Color[texture.Width * texture.Height];
                         value.GetData<Color>(textureData);

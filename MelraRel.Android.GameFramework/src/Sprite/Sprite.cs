@@ -105,8 +105,9 @@ namespace MelraRel.Android.GameFramework.Sprite
                 {
                     texture = value;
                     // Pixel data is only read when precise collision was asked for at
-                    // construction; otherwise TextureData stays null.
-                    if (preciseCollision)
+                    // construction; otherwise, or with no texture, TextureData stays null.
+                    this.textureData = null;
+                    if (preciseCollision && texture != null)
                     {
                         // The buffer holds the whole sheet, e.g. a 256x128 sheet gives 32768
                         // colors, not a single frame.

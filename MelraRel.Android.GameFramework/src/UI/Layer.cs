@@ -574,13 +574,14 @@ namespace MelraRel.Android.GameFramework.UI
 
             var eventArgs = new TouchEventArgs(position);
 
-            if (!this.ParentMatrixDisabled)
+            // A layer inside another layer gets the position that layer has already converted.
+            if (!this.ParentMatrixDisabled && this.Layer == null)
             {
                 // The touch position arrives in screen space and is converted into the screen's
                 // local space through the inverse screen matrix before the bounds test.
                 position = Vector2.Transform(position, Matrix.Invert(Screen.TransformMatrix));
             }
-            else
+            else if (this.Layer == null)
             {
                 position = Vector2.Transform(position, Matrix.Invert(Screen.TransformMatrix));
             }
