@@ -202,8 +202,9 @@ namespace Bubble
                 MelraRel.Android.GameFramework.StateManager.Shared.Set<int>("LaunchCount", ++k);
                 MelraRel.Android.GameFramework.StateManager.Shared.Set<String>("FocusScreen", "HomePageScreen");
             }
-            // First-launch defaults: 5 stamina, 100 coins, and sound and music on.
-            if (k == 1)
+            // First-launch defaults: 5 stamina, 100 coins, and sound and music on. A return from
+            // pause in the first session keeps what was earned.
+            if (k == 1 && !((BubbleActivity)Game.Activity).isPaused)
             {
                 //场景全部清亮
                 MelraRel.Android.GameFramework.StateManager.Shared.Set<Boolean>(Config.SenceName[0] + "_UnLoackTipsShow", false);

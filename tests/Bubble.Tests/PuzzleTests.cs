@@ -453,16 +453,47 @@ namespace Bubble.Tests
         }
 
         [Fact]
+        public void TheReturnFromAFailureRebuildsTheBoardWithTheBoostsLeft()
+        {
+            kept.Set("FarmPassMaxLevel", 1).Set("MaxChooseProNum", 3).Set("GetMoney", 200).Set("PhysicalValues", 5);
+            var bank = Game.variableBank;
+            var back = bank.failedBack;
+            kept.Then(() => bank.failedBack = back);
+            var cl = OpenFarm();
+            var at = LevelButton(cl, 1);
+            fixture.Finger(at, at);
+            var pc = fixture.On<PropertyChooseScreen>();
+            fixture.Tap(pc, "BomboButton"); fixture.Tap(pc, "BomboButton"); fixture.Tap(pc, "BaidaButton");
+            fixture.Tap(pc, "PlayButton");
+            var lg = fixture.On<LevelGameScreen>();
+            Assert.True(fixture.WaitFor(() => !Field<bool>(lg, "fire") && Field<BubbleSprite>(lg, "playerSprite") != null));
+            int cells = Board(lg).Count;
+
+            bank.failedBack = true;   // as BackLoadingScreen sets it on the way back into the failed level
+            var again = new LevelGameScreen();
+            fixture.Open(again, () => lg.Navigate(again));
+            fixture.On<LevelGameScreen>();
+            Assert.Equal(cells, Board(again).Count);
+            Assert.Equal(("2", "1"), (Field<Label>(again, "BomboNumLabel").Text, Field<Label>(again, "BaidaNumLabel").Text));
+            Assert.True(fixture.WaitFor(() => !Field<bool>(again, "fire") && Field<BubbleSprite>(again, "playerSprite") != null));
+            fixture.Tap(again, Field<BubbleSprite>(again, "bomboSprite"));
+            Assert.Equal("1", Field<Label>(again, "BomboNumLabel").Text);   // one bomb is left
+            Assert.NotNull(Field<BubbleSprite>(again, "bomboSprite"));
+        }
+
+        [Fact]
         public void ASceneOpensWithHundredTwentyStarsInTheOneBefore()
         {
             kept.Set("Island_TotalStarNum", 0).Set("Farm_CoinUnlock", false).Set("Island_CoinUnlock", false).Set("YanShi_CoinUnlock", false).Set("Sea_CoinUnlock", false);
-            foreach (var (stars, open) in new[] { (120, true), (119, false) })
+            // (Farm's stars, Island bought with coins, Island's stars): the last opens YanShi through an Island bought for coins
+            foreach (var (farm, bought, island, open) in new[] { (120, false, 0, new[] { true, false, false, false }),
+                (119, false, 0, new[] { false, false, false, false }), (0, true, 120, new[] { true, true, false, false }) })
             {
-                Sm.Set("Farm_TotalStarNum", stars);
+                Sm.Set("Farm_TotalStarNum", farm); Sm.Set("Farm_CoinUnlock", bought); Sm.Set("Island_TotalStarNum", island);
                 var sc = new SceneChooseScreen();
                 fixture.Open(sc, () => fixture.Focus.Navigate(sc));
                 Assert.True(fixture.WaitFor(() => sc.IsActive));
-                Assert.Equal(new[] { open, false, false, false }, Field<bool[]>(sc, "hasUnlocked"));
+                Assert.Equal(open, Field<bool[]>(sc, "hasUnlocked"));
             }
         }
     }

@@ -828,25 +828,30 @@ namespace Bubble.Screens
                     }
                 }
 
+                // The saved counts come back, so each use on the return counts down from them.
+                bobmoNum = (int)(Context as BubbleGame).bubbleVar.bomboCount;
+                baidaNum = (int)(Context as BubbleGame).bubbleVar.baidaCount;
                 if ((Context as BubbleGame).bubbleVar.bomboCount > 0)
                 {
+                    bomboSprite = new BubbleSprite(contentManager, BubbleKind.ProBom, -3, -3);
+                    bomboSprite.Released += new EventHandler<TouchEventArgs>(bomboSprite_Released);
+                    TipsLayer.AddChild(bomboSprite);
                     BomboNumLabel = new Label();
                     BomboNumLabel.Text = (Context as BubbleGame).bubbleVar.bomboCount.ToString();
                     BomboNumLabel.Font = Get<SpriteFont>("Shared", "SmallMoneyFont");
-                    // The label reads bomboSprite.Position before the sprite is created two lines
-                    // below, so it uses whatever bomboSprite held before this point.
+                    // The label is placed from bomboSprite, created just above.
                     BomboNumLabel.Position = bomboSprite.Position + new Vector2(15, 15);
                     BomboNumLabel.Color = new Color(0, 139, 243);
                     BomboNumLabel.TextStrokeColor = new Color(255, 255, 255);
                     BomboNumLabel.TextStrokeWidth = 1f;
                     BomboNumLabel.Origin = new Vector2(BomboNumLabel.Width / 2, BomboNumLabel.Height / 2);
                     TipsLayer.AddChild(BomboNumLabel);
-                    bomboSprite = new BubbleSprite(contentManager, BubbleKind.ProBom, -3, -3);
-                    bomboSprite.Released += new EventHandler<TouchEventArgs>(bomboSprite_Released);
-                    TipsLayer.AddChild(bomboSprite);
                 }
                 if ((Context as BubbleGame).bubbleVar.baidaCount > 0)
                 {
+                    baidaSprite = new BubbleSprite(contentManager, BubbleKind.ProSep, -4, -4);
+                    baidaSprite.Released += new EventHandler<TouchEventArgs>(baidaSprite_Released);
+                    TipsLayer.AddChild(baidaSprite);
                     BaidaNumLabel = new Label();
                     BaidaNumLabel.Text = (Context as BubbleGame).bubbleVar.baidaCount.ToString();
                     BaidaNumLabel.Font = Get<SpriteFont>("Shared", "SmallMoneyFont");
@@ -856,9 +861,6 @@ namespace Bubble.Screens
                     BaidaNumLabel.TextStrokeWidth = 1f;
                     BaidaNumLabel.Origin = new Vector2(BaidaNumLabel.Width / 2, BaidaNumLabel.Height / 2);
                     TipsLayer.AddChild(BaidaNumLabel);
-                    baidaSprite = new BubbleSprite(contentManager, BubbleKind.ProSep, -4, -4);
-                    baidaSprite.Released += new EventHandler<TouchEventArgs>(baidaSprite_Released);
-                    TipsLayer.AddChild(baidaSprite);
                     StateManager.Shared.Set<GameState>("GameState", GameState.Playing);
                 }
 

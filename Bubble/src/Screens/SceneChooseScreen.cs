@@ -338,21 +338,23 @@ namespace Bubble.Screens
 			AddLayer (UnlockLayer);
 			
 			//关卡都通关 解锁下一个关卡
+			// Each world opens with 120 stars in the one before, however that one was opened
+			// (stars or coins), so a world still locked never asks a price of zero or less.
 			if (StateManager.Shared.Get<int>(Config.SenceName[0] + "_TotalStarNum")>=120)
 			{
 				hasUnlocked[0] = true;
-				if (StateManager.Shared.Get<int>(Config.SenceName[1] + "_TotalStarNum")>=120)
-				{
-					hasUnlocked[1] = true;
-					if (StateManager.Shared.Get<int>(Config.SenceName[2] + "_TotalStarNum")>=120)
-					{
-						hasUnlocked[2] = true;
-						if (StateManager.Shared.Get<int>(Config.SenceName[3] + "_TotalStarNum")>=120)
-						{
-							hasUnlocked[3] = true;
-						}
-					}
-				}
+			}
+			if (StateManager.Shared.Get<int>(Config.SenceName[1] + "_TotalStarNum")>=120)
+			{
+				hasUnlocked[1] = true;
+			}
+			if (StateManager.Shared.Get<int>(Config.SenceName[2] + "_TotalStarNum")>=120)
+			{
+				hasUnlocked[2] = true;
+			}
+			if (StateManager.Shared.Get<int>(Config.SenceName[3] + "_TotalStarNum")>=120)
+			{
+				hasUnlocked[3] = true;
 			}
 			
 			//用星星钱都能用来解锁
