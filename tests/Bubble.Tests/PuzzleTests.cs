@@ -91,7 +91,10 @@ namespace Bubble.Tests
                     return cells.All(o => { var v = o.Position + offset - from; return o == t || Vector2.Dot(v, u) > d.Length() || Math.Abs(u.X * v.Y - u.Y * v.X) > 40; });
                 }
                 var low = cells.Where(Seen).OrderByDescending(b => b.gridX).ThenBy(b => Math.Abs(b.Position.X - 245));
-                var pick = (win ? low.FirstOrDefault(b => b.kind == kind) : low.FirstOrDefault(b => b.kind != kind)) ?? low.FirstOrDefault() ?? cells[0];
+                // to win, a bubble of the shooter's colour that has one of its colour beside it, so that the shot takes three:
+                // a lone one makes a pair that can grow into a chain down to the line
+                var pick = (win ? low.Where(b => b.kind == kind).OrderByDescending(b => cells.Count(o => o.kind == kind && Vector2.Distance(o.Position, b.Position) < 50)).FirstOrDefault()
+                    : low.FirstOrDefault(b => b.kind != kind)) ?? low.FirstOrDefault() ?? cells[0];
                 var aim = pick.Position + offset;
                 aim.Y = Math.Max(aim.Y, 76);
                 fixture.Touch(lg, aim, InputType.Pressed, InputType.Moved, InputType.Released);
